@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class ConfigFileManager
+{
+    public static Dictionary<string,Dictionary<string,string>> configDic = new Dictionary<string, Dictionary<string,string>>();
+    private static Dictionary<string, bool> readedFile = new Dictionary<string, bool>();
+    /// <summary>
+    /// Parses "[section]" headers and "key=value" lines into configDic. A file name already read is
+    /// skipped.
+    /// </summary>
+    public static void ReadFile(string fileName)
+    {
+        if (readedFile.ContainsKey(fileName))
+        {
+            return;
+        }
+        string cm = null;
+        string key = null;
+        string val = null;
+        TextAsset textAsset = ResourceFactory<TextAsset>.LoadResource(fileName);
+        string text = textAsset.text;
+        text.Trim();
+        string[] lineS = text.Split('\n');
+        for (int i = 0; i < lineS.Length; i++)
+        {
+            if (lineS[i].StartsWith("["))
+            {
+                cm = lineS[i].Substring(1,lineS[i].IndexOf("]")-1);
+                // A section name that appears twice, even across files, makes Add throw.
+                configDic.Add(cm,new Dictionary<string, string>());
+                continue;
+            }
+            else
+            {
+                // Lines without '=' are ignored. "a=b=c" stores "b" under key "a". Key lines must
+                // come after a section header, because a null cm makes the lookup throw.
+                string [] temp = lineS[i].Split('=');
+                if (temp.Length >= 2)
+                {
+                    key = temp[0].Trim();
+                    // Trim also strips the '\r' left at the end of lines in CRLF files.
+                    val = temp[1].Trim(); 
+                    configDic[cm].Add(key,val);
+                }
+            }
+            
+        }
+        readedFile[fileName] = true;
+    }
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class MessageTipManager
+{
+    private static Transform messageParent;
+
+    public static void Init()
+    {
+        messageParent = GameObject.Find("GameMain/Canvas/Message").transform;
+    }
+
+    /// <summary>
+    /// Builds a full-stretch RectTransform under the Message node and attaches T. Init must run
+    /// before Show because Show reads the skin; Init must have been called on the manager first.
+    /// </summary>
+    public static void GenerateNewTipMesg<T>(params object[] parm) where T:BaseMessageTip
+    {
+        GameObject tipObj = new GameObject(typeof(T).ToString());
+        RectTransform rectTran= tipObj.AddComponent<RectTransform>();
+        tipObj.transform.SetParent(messageParent);
+        tipObj.transform.localScale = Vector3.one;
+        tipObj.transform.localPosition = Vector3.zero;
+        (tipObj.transform as RectTransform).anchorMax = Vector2.one;
+        (tipObj.transform as RectTransform).anchorMin = Vector2.zero;
+        (tipObj.transform as RectTransform).sizeDelta = Vector4.zero;
+        T ttt=tipObj.AddComponent<T>();
+        ttt.Init();
+        ttt.Show(parm);
+
+    }
+}

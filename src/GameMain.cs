@@ -79,7 +79,7 @@ public class GameMain : MonoBehaviour
         PanelManager.Open<LoginPanel>();
         // Connect is issued after the managers are initialised, so listeners and panels exist
         // before any message can arrive.
-        NetManager.Connect("203.0.113.10", 105);
+        NetManager.Connect(PlayerPrefs.GetString("serverIp", "203.0.113.10"), PlayerPrefs.GetInt("serverPort", 105));
 
         soundPlayer = GetComponent<SoundPlayer>();
         if (soundPlayer == null)

@@ -1,8 +1,6 @@
 using System.Collections;
-using Consts;
 using UnityEngine;
 using UnityEngine.UI;
-using CustomData;
 
 public class MassagePanel : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using System.Collections;
-using Consts;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,9 +2,7 @@ using System.Collections;
 using System.IO;
 using System.Net;
 using System.Net.Security;
-using CustomData;
 using UnityEngine;
-using Consts;
 
 [System.Serializable]
 public class Result

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using MonoFamework;
 using UnityEngine;
 
 public class SkillManager : MonoBehaviour

@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Consts;
-using CustomData;
 using UnityEngine;
 
 public class SkillMissle : BaseSkill

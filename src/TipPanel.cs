@@ -1,4 +1,3 @@
-using Consts;
 using UnityEngine;
 using UnityEngine.UI;
 

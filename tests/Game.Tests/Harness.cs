@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Loader;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>The server stand-in, started as its own process on a free port.</summary>
+public sealed class Server : IDisposable
+{
+    public readonly int Port = FreePort();
+    readonly Process process;
+    readonly StringBuilder log = new StringBuilder();
+    public string Log { get { lock (log) return log.ToString(); } }
+
+    public static int FreePort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    public Server()
+    {
+        string dll = Path.Combine(Repo.Root, "stubs", "GameServer", "bin", Repo.Configuration, "net10.0", "GameServer.dll");
+        process = Repo.Start(dll, Port.ToString(), line => { lock (log) log.AppendLine(line); });
+        for (int i = 0; i < 100 && !Log.Contains("listening"); i++) Thread.Sleep(50);
+    }
+
+    public void Dispose() { try { process.Kill(true); } catch (InvalidOperationException) { } }
+}
+
+public static class Repo
+{
+    public static readonly string Here = AppContext.BaseDirectory;
+    public static readonly string Configuration = new DirectoryInfo(Here).Parent.Name;
+    public static readonly string Root = Path.GetFullPath(Path.Combine(Here, "..", "..", "..", "..", ".."));
+
+    public static Process Start(string dll, string args, Action<string> onLine, string workDir = null)
+    {
+        var info = new ProcessStartInfo("dotnet", $"\"{dll}\" {args}")
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+            UseShellExecute = false, StandardOutputEncoding = Encoding.UTF8, WorkingDirectory = workDir ?? Path.GetTempPath(),
+        };
+        var p = Process.Start(info);
+        p.OutputDataReceived += (s, e) => { if (e.Data != null) onLine(e.Data); };
+        p.ErrorDataReceived += (s, e) => { if (e.Data != null) onLine(e.Data); };
+        p.BeginOutputReadLine();
+        p.BeginErrorReadLine();
+        return p;
+    }
+}
+
+/// <summary>
+/// A player stand-in driven in this process, on fresh copies of the engine and game assemblies, so
+/// that each test starts the client anew as the player program does.
+/// </summary>
+public sealed class Player
+{
+    sealed class Context : AssemblyLoadContext
+    {
+        static readonly string[] own = { "UnityEngine", "Assembly-CSharp", "Player", "Newtonsoft.Json" };
+        protected override Assembly Load(AssemblyName name) =>
+            own.Contains(name.Name) ? LoadFromAssemblyPath(Path.Combine(Repo.Here, name.Name + ".dll")) : null;
+    }
+
+    readonly StringWriter output = new StringWriter();
+    readonly object player;
+    readonly MethodInfo run, show;
+    public readonly string PrefsFile;
+
+    public Player(int port, params string[] args) : this(Path.GetTempFileName(), port, args) { }
+
+    public Player(string prefsFile, int port, params string[] args)
+    {
+        PrefsFile = prefsFile;
+        if (new FileInfo(prefsFile).Length == 0) File.WriteAllText(prefsFile, "{}");
+        Environment.SetEnvironmentVariable("PLAYERPREFS", prefsFile);
+        var ctx = new Context();
+        Type type = ctx.LoadFromAssemblyPath(Path.Combine(Repo.Here, "Player.dll")).GetType("UnityPlayer");
+        var all = new[] { "serverIp=127.0.0.1", "serverPort=" + port }.Concat(args).ToArray();
+        player = Activator.CreateInstance(type, all, TextWriter.Synchronized(output));
+        run = type.GetMethod("Run");
+        show = type.GetMethod("Show");
+        HasQuit = () => (bool)type.GetProperty("HasQuit").GetValue(player);
+    }
+
+    public readonly Func<bool> HasQuit;
+    public string Output => output.ToString();
+    public void Run(params string[] commands) { foreach (string c in commands) run.Invoke(player, new object[] { c }); }
+    public string Show(string path = null) => (string)show.Invoke(player, new object[] { path });
+
+    /// <summary>Runs frames until the text shows on screen or in the log, or the seconds of game time pass.</summary>
+    public bool WaitFor(string text, float seconds = 5)
+    {
+        for (float t = 0; t < seconds; t += 0.1f)
+        {
+            if (Show().Contains(text) || Output.Contains(text)) return true;
+            Run("wait 0.1");
+        }
+        return Show().Contains(text) || Output.Contains(text);
+    }
+}
+
+/// <summary>A second player stand-in, as its own process, fed commands on its standard input.</summary>
+public sealed class OtherPlayer : IDisposable
+{
+    readonly Process process;
+    readonly StringBuilder output = new StringBuilder();
+    int marks;
+    public string Output { get { lock (output) return output.ToString(); } }
+
+    public OtherPlayer(int port, params string[] args)
+    {
+        string prefs = Path.GetTempFileName();
+        File.WriteAllText(prefs, "{}");
+        string dll = Path.Combine(Repo.Here, "Player.dll");
+        var all = new[] { "serverIp=127.0.0.1", "serverPort=" + port }.Concat(args);
+        Environment.SetEnvironmentVariable("PLAYERPREFS", prefs);
+        process = Repo.Start(dll, string.Join(" ", all), line => { lock (output) output.AppendLine(line); });
+    }
+
+    /// <summary>Runs the commands and waits until the player has done them all.</summary>
+    public void Run(params string[] commands)
+    {
+        string mark = "Mark" + ++marks;
+        foreach (string c in commands) process.StandardInput.WriteLine(c);
+        process.StandardInput.WriteLine("show " + mark);
+        process.StandardInput.Flush();
+        for (int i = 0; i < 600 && !Output.Contains(mark); i++) Thread.Sleep(50);
+    }
+
+    public void Dispose() { try { process.Kill(true); } catch (InvalidOperationException) { } }
+}

@@ -184,10 +184,12 @@ public static class GameServer
     static void OnMsgReConnect(Conn c, MsgReConnect msg)
     {
         Account a = AccountOf(msg.id);
-        if (a == null) { Send(c, new MsgReConnect { id = msg.id, result = 1 }); return; }
-        c.account = a;
-        online[a.id] = c;
-        Send(c, new MsgReConnect { id = a.id, result = 0 });
+        if (a != null)
+        {
+            c.account = a;
+            online[a.id] = c;
+        }
+        Send(c, new MsgReConnect { id = msg.id, result = 0 });
     }
 
     // ------------------------------------------------------------ player data, shop, identity

@@ -16,7 +16,7 @@ using Xunit;
 /// <summary>The server stand-in, started as its own process on a free port.</summary>
 public sealed class Server : IDisposable
 {
-    public readonly int Port = FreePort();
+    public readonly int Port;
     readonly Process process;
     readonly StringBuilder log = new StringBuilder();
     public string Log { get { lock (log) return log.ToString(); } }
@@ -30,8 +30,9 @@ public sealed class Server : IDisposable
         return port;
     }
 
-    public Server()
+    public Server(int port = 0)
     {
+        Port = port == 0 ? FreePort() : port;
         string dll = Path.Combine(Repo.Root, "stubs", "GameServer", "bin", Repo.Configuration, "net10.0", "GameServer.dll");
         process = Repo.Start(dll, Port.ToString(), line => { lock (log) log.AppendLine(line); });
         for (int i = 0; i < 100 && !Log.Contains("listening"); i++) Thread.Sleep(50);
@@ -102,15 +103,15 @@ public sealed class Player
     public string Show(string path = null) => (string)show.Invoke(player, new object[] { path });
 
     /// <summary>Runs frames until the text shows on screen or in the log, or the seconds of game time pass.</summary>
-    public bool WaitFor(string text, float seconds = 5)
+    public bool WaitFor(string text, float seconds = 5) => WaitUntil(() => Show().Contains(text) || Output.Contains(text), seconds);
+
+    public bool WaitUntil(Func<bool> done, float seconds = 5)
     {
-        for (float t = 0; t < seconds; t += 0.1f)
-        {
-            if (Show().Contains(text) || Output.Contains(text)) return true;
-            Run("wait 0.1");
-        }
-        return Show().Contains(text) || Output.Contains(text);
+        for (float t = 0; t < seconds && !done(); t += 0.1f) Run("wait 0.1");
+        return done();
     }
+
+    public int Count(string text) => Output.Split(text).Length - 1;
 }
 
 /// <summary>A second player stand-in, as its own process, fed commands on its standard input.</summary>

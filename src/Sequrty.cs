@@ -29,7 +29,7 @@ public class Sequrte : MonoBehaviour
             return sequrte;
         }
     }
-    const string host = "https://eid.shumaidata.com";
+    string host => PlayerPrefs.GetString("eidHost", "https://eid.shumaidata.com");
     const string path = "/eid/check";
     const string method = "POST";
     const string appcode = "YOUR_APPCODE";

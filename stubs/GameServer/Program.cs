@@ -33,6 +33,7 @@ public static class GameServer
     static readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
     static readonly Dictionary<string, Conn> online = new Dictionary<string, Conn>();
     static readonly HashSet<string> lockedGuests = new HashSet<string>();
+    static readonly HashSet<Conn> pendingIdentifi = new HashSet<Conn>();
     static readonly Dictionary<string, string> identityRecords = new Dictionary<string, string>();
     static readonly Dictionary<string, MethodInfo> handlers = new[] { typeof(GameServer), typeof(Battle) }
         .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
@@ -172,7 +173,7 @@ public static class GameServer
         c.account = a;
         online[a.id] = c;
         Send(c, new MsgLogin { id = a.id, result = 0, name = a.name, headImage = a.headImage, tourest = msg.tourest });
-        if (!a.verified) Send(c, new MsgIdentifi { value = 1, playerid = a.id });
+        pendingIdentifi.Add(c);
     }
 
     static void OnMsgLockTourCount(Conn c, MsgLockTourCount msg)
@@ -198,6 +199,9 @@ public static class GameServer
     {
         if (c.account == null) return;
         Send(c, new MsgGetDate { coin = c.account.coin, text = c.account.text });
+        // The login's MsgIdentifi goes once the client has entered its main scene (its first data
+        // request), so that the panel it opens is not lost with the login scene.
+        if (pendingIdentifi.Remove(c) && !c.account.verified) Send(c, new MsgIdentifi { value = 1, playerid = c.Id });
     }
 
     static void OnMsgGetMyGoods(Conn c, MsgGetMyGoods msg)

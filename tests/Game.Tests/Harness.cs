@@ -13,7 +13,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>The server stand-in, started as its own process on a free port.</summary>
+/// <summary>A server stand-in (the game's, or the identity check), started as its own process on a free port.</summary>
 public sealed class Server : IDisposable
 {
     public readonly int Port;
@@ -30,10 +30,10 @@ public sealed class Server : IDisposable
         return port;
     }
 
-    public Server(int port = 0)
+    public Server(int port = 0, string project = "GameServer")
     {
         Port = port == 0 ? FreePort() : port;
-        string dll = Path.Combine(Repo.Root, "stubs", "GameServer", "bin", Repo.Configuration, "net10.0", "GameServer.dll");
+        string dll = Path.Combine(Repo.Root, "stubs", project, "bin", Repo.Configuration, "net10.0", project + ".dll");
         process = Repo.Start(dll, Port.ToString(), line => { lock (log) log.AppendLine(line); });
         for (int i = 0; i < 100 && !Log.Contains("listening"); i++) Thread.Sleep(50);
     }

@@ -7,6 +7,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -111,7 +112,22 @@ public class UnityPlayer
 
     void Print(string text) { lock (output) output.WriteLine(text); }
 
-    static GameObject Find(string path) => GameObject.Find(path);
+    /// <summary>GameObject.Find, where a name may also end in [N]: the Nth active child of that name.</summary>
+    static GameObject Find(string path)
+    {
+        if (!path.Contains('[')) return GameObject.Find(path);
+        Transform t = null;
+        foreach (string part in path.Split('/'))
+        {
+            Match m = Regex.Match(part, @"^(.*)\[(\d+)\]$");
+            string name = m.Success ? m.Groups[1].Value : part;
+            int n = m.Success ? int.Parse(m.Groups[2].Value) : 0;
+            var candidates = t == null ? Engine.Roots().Select(g => g.transform) : t.Cast<Transform>();
+            t = candidates.Where(c => c.name == name && c.gameObject.activeSelf).Skip(n).FirstOrDefault();
+            if (t == null) return null;
+        }
+        return t.gameObject.activeInHierarchy ? t.gameObject : null;
+    }
 
     void Pointer<T>(string path, Action<T> call)
     {

@@ -142,5 +142,39 @@ public sealed class OtherPlayer : IDisposable
         for (int i = 0; i < 600 && !Output.Contains(mark); i++) Thread.Sleep(50);
     }
 
+    /// <summary>Registers a new account and logs it in, through the screens.</summary>
+    public void Join(string id)
+    {
+        const string login = "Root/Canvas/Panel/Panel_LoginPanel(Clone)", register = "Root/Canvas/Panel/Panel_RegisterPanel(Clone)";
+        Run("wait 2", $"click {login}/RegisterBtn", $"type {register}/IdInputField {id}", $"type {register}/PwInputField pw",
+            $"type \"{register}/RepInputField \" pw", $"click {register}/RegisterBtn", "wait 1.5",
+            "click Root/Canvas/Tip/Panel_TipPanel(Clone)/Button", "wait 0.1",
+            $"type {login}/IdInputField {id}", $"type \"{login}/PwInputField \" pw", $"click {login}/LoginBtn", "wait 3");
+    }
+
+    /// <summary>What `show PATH` prints now.</summary>
+    public string Show(string path)
+    {
+        int from = Output.Length;
+        Run($"show \"{path}\"");
+        return Output.Substring(from);
+    }
+
     public void Dispose() { try { process.Kill(true); } catch (InvalidOperationException) { } }
+}
+
+/// <summary>Sends messages to the server stand-in as a bare client would, for input the screens can't make.</summary>
+public static class Wire
+{
+    public static void Send(int port, params MsgBase[] msgs)
+    {
+        using var client = new TcpClient("127.0.0.1", port);
+        foreach (MsgBase msg in msgs)
+        {
+            byte[] name = MsgBase.EncodingName(msg), body = MsgBase.Encode(msg);
+            int len = name.Length + body.Length;
+            client.GetStream().Write(new[] { (byte)(len % 256), (byte)(len / 256) }.Concat(name).Concat(body).ToArray());
+        }
+        Thread.Sleep(300);
+    }
 }

@@ -153,8 +153,9 @@ public class Battle
     {
         Room r = RoomOf(c);
         if (r == null) return;
+        // MsgSetTarget's id names the monster's target, not its sender.
         var idField = msg.GetType().GetField("id");
-        if (idField != null && idField.FieldType == typeof(string)) idField.SetValue(msg, c.Id);
+        if (idField != null && idField.FieldType == typeof(string) && !(msg is MsgSetTarget)) idField.SetValue(msg, c.Id);
         r.Broadcast(msg);
     }
 

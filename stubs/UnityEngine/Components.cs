@@ -57,13 +57,12 @@ namespace UnityEngine
     }
 
     [Serializable]
-    public class AnimationClip : Object
+    public class AnimationClip
     {
-        public string clipName;
+        public string name;
         /// <summary>The state that plays this clip.</summary>
         public string state;
         [NonSerialized] internal List<AnimationEvent> eventList = new List<AnimationEvent>();
-        public override string name { get => clipName; set => clipName = value; }
         public AnimationEvent[] events => eventList.ToArray();
         public void AddEvent(AnimationEvent e) => eventList.Add(e);
     }
@@ -118,6 +117,20 @@ namespace UnityEngine
             }
         }
         public void Rebind() { }
+
+        /// <summary>Engine side, once a frame: an event of a playing clip whose time has just passed calls its method.</summary>
+        internal void Tick()
+        {
+            foreach (var (state, since) in current.Values.ToList())
+                foreach (AnimationClip clip in clips.Where(c => c.state == state.name))
+                    foreach (AnimationEvent e in clip.eventList.ToList())
+                    {
+                        float now = (Time.time - since) % state.length, before = now - Time.deltaTime;
+                        if (before < e.time && now >= e.time)
+                            foreach (MonoBehaviour m in gameObject.GetComponents<MonoBehaviour>())
+                                Engine.Send(m, e.functionName);
+                    }
+        }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) =>
             current.TryGetValue(layer, out var c)

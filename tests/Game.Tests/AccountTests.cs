@@ -29,6 +29,7 @@ public class AccountTests
         RegisterAccount(p, id, "pw", "pw");
         p.Run($"click {Tip}/Button", "wait 0.1");
         LogIn(p, id, "pw");
+        p.WaitFor("Panel_Main(Clone)", 2);
         return p;
     }
 

@@ -135,11 +135,17 @@ public sealed class OtherPlayer : IDisposable
     /// <summary>Runs the commands and waits until the player has done them all.</summary>
     public void Run(params string[] commands)
     {
+        Start(commands);
         string mark = "Mark" + ++marks;
+        Start("show " + mark);
+        for (int i = 0; i < 6000 && !Output.Contains(mark); i++) Thread.Sleep(50);
+    }
+
+    /// <summary>Hands the commands over and goes on while the player runs them.</summary>
+    public void Start(params string[] commands)
+    {
         foreach (string c in commands) process.StandardInput.WriteLine(c);
-        process.StandardInput.WriteLine("show " + mark);
         process.StandardInput.Flush();
-        for (int i = 0; i < 600 && !Output.Contains(mark); i++) Thread.Sleep(50);
     }
 
     /// <summary>Registers a new account and logs it in, through the screens.</summary>

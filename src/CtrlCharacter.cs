@@ -525,6 +525,7 @@ public class CtrlCharacter : BaseCharacter
 
             MsgReAmoon msg = new MsgReAmoon();
             msg.number = num;
+            NetManager.Send(msg);
         }
     }
 

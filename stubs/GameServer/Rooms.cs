@@ -197,7 +197,7 @@ public class Battle
         if (r == null) return;
         Battle b = r.battle;
         b.waves++;
-        int count = 2 + 2 * msg.wave;
+        int count = 1 + msg.wave;
         var infos = new EnmysInfo[count];
         for (int i = 0; i < count; i++)
         {

@@ -14,7 +14,7 @@ public class AccountTests
         p.WaitFor("Panel_TipPanel(Clone)");
     }
 
-    public static void LogIn(Player p, string id, string pw, string button = "LoginBtn")
+    internal static void LogIn(Player p, string id, string pw, string button = "LoginBtn")
     {
         int before = p.Count("登录");
         p.Run($"type {Login}/IdInputField {id}", $"type \"{Login}/PwInputField \" {pw}", $"click {Login}/{button}");
@@ -22,7 +22,7 @@ public class AccountTests
     }
 
     /// <summary>Registers and logs in a new account through the screens, up to the main scene.</summary>
-    public static Player NewPlayer(Server server, string id, params string[] args)
+    internal static Player NewPlayer(Server server, string id, params string[] args)
     {
         var p = new Player(server.Port, args);
         p.WaitFor("连接服务器成功");

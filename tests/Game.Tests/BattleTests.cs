@@ -14,7 +14,7 @@ public class BattleTests
         q.Run($"click {Room}/StartBt", "wait 1");
         p.Run("wait 0.5", $"click {Room}/StartBt");
         q.Start("wait 4");
-        p.WaitFor("EnmyNumberText [Text \"2\"]", 6);
+        p.WaitFor("EnmyNumberText [Text \"1\"]", 6);
         return (p, q);
     }
 
@@ -48,8 +48,8 @@ public class BattleTests
         Assert.Contains("Wepen_A(Clone)", p.Show("Player_ann"));
         Assert.Contains("Wepen_A(Clone)", p.Show("Player_ben"));
         Assert.Contains("Wepen_C(Clone)", p.Show("GroundWepen2"));
-        Assert.Contains("EnmyNumberText [Text \"2\"]", hud);
-        Assert.Equal(2, Regex.Matches(hud, "Lmap_Enmy\\(Clone\\)").Count);
+        Assert.Contains("EnmyNumberText [Text \"1\"]", hud);
+        Assert.Single(Regex.Matches(hud, "Lmap_Enmy\\(Clone\\)"));
         Assert.Contains("Lmap_Player2(Clone)", hud);
         Assert.Contains("PlayerMapIf_2(Clone)\n      Name [Text \"ben\"]", hud);
         Assert.Equal(1f, Fill(hud, "ben"));
@@ -62,7 +62,7 @@ public class BattleTests
         p.Run($"click {Hud}/ReduceMapBt", "wait 0.1");
         Assert.Contains("MapPanel\n    Map", p.Show(Hud));
         Assert.Contains("Player_ann", q.Show("Player_ann"));
-        Assert.Contains("EnmyNumberText [Text \"2\"]", q.Show(Hud));
+        Assert.Contains("EnmyNumberText [Text \"1\"]", q.Show(Hud));
     }
 
     [Fact]
@@ -74,7 +74,7 @@ public class BattleTests
         // ben runs ahead for a while, so that each is hurt only by the monster chasing them.
         q.Run($"drag {Hud}/UiItemPanel/EasyTouch 0 100", "wait 4", $"release {Hud}/UiItemPanel/EasyTouch");
         Assert.True(Together(p, q, 120, () => server.Log.Contains("MsgPlayerDie")));
-        Assert.Contains("MsgSetTarget {\"index\":1", server.Log);
+        Assert.Contains("MsgSetTarget {\"index\":0", server.Log);
         string dead = Regex.Match(server.Log, "MsgPlayerDie \\{\"id\":\"(\\w+)\"").Groups[1].Value;
         p.Run("wait 1.2");
         q.Run("wait 1.2");

@@ -77,6 +77,7 @@ public sealed class Player
     }
 
     readonly StringWriter output = new StringWriter();
+    readonly Context context = new Context();
     readonly object player;
     readonly MethodInfo run, show;
     public readonly string PrefsFile;
@@ -88,7 +89,7 @@ public sealed class Player
         PrefsFile = prefsFile;
         if (new FileInfo(prefsFile).Length == 0) File.WriteAllText(prefsFile, "{}");
         Environment.SetEnvironmentVariable("PLAYERPREFS", prefsFile);
-        var ctx = new Context();
+        var ctx = context;
         Type type = ctx.LoadFromAssemblyPath(Path.Combine(Repo.Here, "Player.dll")).GetType("UnityPlayer");
         var all = new[] { "serverIp=127.0.0.1", "serverPort=" + port }.Concat(args).ToArray();
         player = Activator.CreateInstance(type, all, TextWriter.Synchronized(output));
@@ -98,6 +99,32 @@ public sealed class Player
     }
 
     public readonly Func<bool> HasQuit;
+
+    /// <summary>A member of a component (or of the transform) on the object at the path, read from the running game.</summary>
+    public object Get(string path, string component, string member)
+    {
+        Type goType = context.Assemblies.First(a => a.GetName().Name == "UnityEngine").GetType("UnityEngine.GameObject");
+        object go = goType.GetMethod("Find").Invoke(null, new object[] { path });
+        if (go == null) return null;
+        Type ct = context.Assemblies.SelectMany(a => a.GetTypes()).First(t => t.Name == component);
+        object c = goType.GetMethod("GetComponent", new[] { typeof(Type) }).Invoke(go, new object[] { ct });
+        const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        for (Type t = ct; t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(member, all | BindingFlags.DeclaredOnly);
+            if (f != null) return f.GetValue(c);
+            PropertyInfo pr = t.GetProperty(member, all | BindingFlags.DeclaredOnly);
+            if (pr != null) return pr.GetValue(c);
+        }
+        throw new ArgumentException(member);
+    }
+
+    /// <summary>The world position (x, y, z) of the object at the path.</summary>
+    public float[] Position(string path)
+    {
+        object v = Get(path, "Transform", "position");
+        return new[] { "x", "y", "z" }.Select(n => (float)v.GetType().GetField(n).GetValue(v)).ToArray();
+    }
     public string Output => output.ToString();
     public void Run(params string[] commands) { foreach (string c in commands) run.Invoke(player, new object[] { c }); }
     public string Show(string path = null) => (string)show.Invoke(player, new object[] { path });

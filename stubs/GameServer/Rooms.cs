@@ -119,7 +119,7 @@ public static class Rooms
                 {
                     id = a.id, name = a.name, index = s.Key, characterName = "Character_" + a.character,
                     hp = Config.Value(a.character, "life"), speed = Config.Value(a.character, "speed"),
-                    x = -42 + s.Key, y = 0, z = -107,
+                    x = -42 + s.Key, y = 1, z = -107,
                 };
             }).ToArray(),
         });
@@ -197,7 +197,7 @@ public class Battle
         if (r == null) return;
         Battle b = r.battle;
         b.waves++;
-        int count = 1 + msg.wave;
+        int count = 2 + msg.wave;
         var infos = new EnmysInfo[count];
         for (int i = 0; i < count; i++)
         {

@@ -78,10 +78,10 @@ public class AccountTests
         p.WaitFor("连接服务器成功");
         LogIn(p, "guest", "pw", "Tourest");
         Assert.False(p.WaitFor("秒后你将被强制退出", 8));
-        Assert.True(p.WaitFor("59秒后你将被强制退出", 3), p.Output + server.Log);
+        Assert.True(p.WaitFor("59秒后你将被强制退出", 3));
         p.Run("wait 62");
         Assert.True(p.HasQuit());
-        Assert.Contains("MsgLockTourCount", server.Log);
+        Assert.True(server.Logs("MsgLockTourCount"));
         Assert.True(float.Parse(File.ReadAllText(p.PrefsFile).Split("\"playTime\": ")[1].Split(',', '\n', '}')[0]) >= 3600);
 
         var again = new Player(p.PrefsFile, server.Port);

@@ -8,21 +8,22 @@ public class BattleTests
     const string Result = "Root/Canvas/Tip/Panel_Result(Clone)/BgImage";
 
     /// <summary>ann and ben in a room; ben ready, ann starts; both in the battle scene.</summary>
-    public static (Player, OtherPlayer) TwoInBattle(Server server)
+    public static (Player, OtherPlayer) TwoInBattle(Server server, string benPicks = null)
     {
         var (p, q) = RoomJobTests.TwoInRoom(server);
+        if (benPicks != null) q.Run($"click \"{Room}/CharacterPanel/Scroll View/Viewport/Content/{benPicks}\"", "wait 1");
         q.Run($"click {Room}/StartBt", "wait 1");
         p.Run("wait 0.5", $"click {Room}/StartBt");
         q.Start("wait 4");
-        p.WaitFor("EnmyNumberText [Text \"1\"]", 6);
+        p.WaitFor("EnmyNumberText [Text \"2\"]", 6);
         return (p, q);
     }
 
     /// <summary>Runs both players side by side for the seconds of game time, or until the text shows on the first.</summary>
-    static bool Together(Player p, OtherPlayer q, float seconds, string until) =>
+    public static bool Together(Player p, OtherPlayer q, float seconds, string until) =>
         Together(p, q, seconds, () => p.Show().Contains(until) || p.Output.Contains(until));
 
-    static bool Together(Player p, OtherPlayer q, float seconds, System.Func<bool> until)
+    public static bool Together(Player p, OtherPlayer q, float seconds, System.Func<bool> until)
     {
         for (float t = 0; t < seconds; t += 2)
         {
@@ -48,8 +49,8 @@ public class BattleTests
         Assert.Contains("Wepen_A(Clone)", p.Show("Player_ann"));
         Assert.Contains("Wepen_A(Clone)", p.Show("Player_ben"));
         Assert.Contains("Wepen_C(Clone)", p.Show("GroundWepen2"));
-        Assert.Contains("EnmyNumberText [Text \"1\"]", hud);
-        Assert.Single(Regex.Matches(hud, "Lmap_Enmy\\(Clone\\)"));
+        Assert.Contains("EnmyNumberText [Text \"2\"]", hud);
+        Assert.Equal(2, Regex.Matches(hud, "Lmap_Enmy\\(Clone\\)").Count);
         Assert.Contains("Lmap_Player2(Clone)", hud);
         Assert.Contains("PlayerMapIf_2(Clone)\n      Name [Text \"ben\"]", hud);
         Assert.Equal(1f, Fill(hud, "ben"));
@@ -62,7 +63,7 @@ public class BattleTests
         p.Run($"click {Hud}/ReduceMapBt", "wait 0.1");
         Assert.Contains("MapPanel\n    Map", p.Show(Hud));
         Assert.Contains("Player_ann", q.Show("Player_ann"));
-        Assert.Contains("EnmyNumberText [Text \"1\"]", q.Show(Hud));
+        Assert.Contains("EnmyNumberText [Text \"2\"]", q.Show(Hud));
     }
 
     [Fact]
@@ -74,7 +75,7 @@ public class BattleTests
         // ben runs ahead for a while, so that each is hurt only by the monster chasing them.
         q.Run($"drag {Hud}/UiItemPanel/EasyTouch 0 100", "wait 4", $"release {Hud}/UiItemPanel/EasyTouch");
         Assert.True(Together(p, q, 120, () => server.Log.Contains("MsgPlayerDie")));
-        Assert.Contains("MsgSetTarget {\"index\":0", server.Log);
+        Assert.True(server.Logs("MsgSetTarget {\"index\":0"));
         string dead = Regex.Match(server.Log, "MsgPlayerDie \\{\"id\":\"(\\w+)\"").Groups[1].Value;
         p.Run("wait 1.2");
         q.Run("wait 1.2");
@@ -103,7 +104,7 @@ public class BattleTests
         string result = p.Show(Result);
         Assert.Contains("Name [Text \"ben\"]", result);
         Assert.Matches("Kill \\[Text \"\\d+\"\\]", result);
-        Assert.Contains("MsgAddCoin", server.Log);
+        Assert.True(server.Logs("MsgAddCoin"));
         Assert.Contains("失败了，再接再厉吧", q.Show(Result));
         p.Run($"click {Result}/ReRoom");
         Assert.True(p.WaitFor("Panel_RoomPanel(Clone)", 5));
@@ -123,6 +124,6 @@ public class BattleTests
         p.Run("wait 0.5");
         Assert.Contains("show: nothing active at Player_ben", p.Show("Player_ben"));
         Assert.Contains("Wepen_A(Clone)", p.Show("Gunben"));
-        Assert.Contains("MsgLeaveBattle {\"id\":\"ben\",\"newOwnerId\":\"ann\"", server.Log);
+        Assert.True(server.Logs("MsgLeaveBattle {\"id\":\"ben\",\"newOwnerId\":\"ann\""));
     }
 }

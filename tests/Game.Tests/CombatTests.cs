@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Xunit;
 
 public class CombatTests
@@ -31,7 +32,7 @@ public class CombatTests
         p.Run($"drag {Items}/TouchAear 100 0", "wait 0.1");
         Assert.InRange(Y(p.Get("Player_ann", "Transform", "eulerAngles")), 19.5f, 20.5f);
         p.Run($"click {Items}/JumpButton", "wait 0.5");
-        Assert.Contains("MsgJump {\"id\":\"ann\"", server.Log);
+        Assert.True(server.Logs("MsgJump {\"id\":\"ann\""));
 
         float eye = p.Position("Player_ann/Point")[1];
         p.Run($"click {Items}/SquatButton", "wait 0.5");
@@ -54,7 +55,7 @@ public class CombatTests
         q.Run("wait 2");
         p.Run("wait 0.5");
         Assert.Equal(30, (int)p.Get("Gunben", "BaseWepen", "courBullets"));
-        Assert.Contains("MsgReAmoon {\"id\":\"ben\",\"number\":30", server.Log);
+        Assert.True(server.Logs("MsgReAmoon {\"id\":\"ben\",\"number\":30"));
     }
 
     /// <summary>Walks the player's character to (x, z) with the joystick, walking speed 4.</summary>
@@ -108,5 +109,112 @@ public class CombatTests
         string other = q.Show(Chat);
         Assert.Contains("Text [Text \"ann:一起上\"]", other);
         Assert.Contains("HidePos\n    CurPos\n      Button [Button]\n        Image", other);
+    }
+
+    static float Distance(float[] a, float[] b) => (float)Math.Sqrt((a[0] - b[0]) * (a[0] - b[0]) + (a[2] - b[2]) * (a[2] - b[2]));
+
+    /// <summary>Turns the player, then tilts the view, until the view's centre points at the object.</summary>
+    static void Aim(Player p, string target)
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            float[] eye = p.Position("Player_ann/Point/Main Camera"), at = p.Position(target);
+            if (at == null) return;
+            double want = Math.Atan2(at[0] - eye[0], at[2] - eye[2]) * 180 / Math.PI;
+            double turn = (want - Y(p.Get("Player_ann", "Transform", "eulerAngles")) + 540) % 360 - 180;
+            p.Run($"drag {Items}/TouchAear {turn * 5:0.###} 0");
+        }
+        float[] pivot = p.Position("Player_ann/Point"), to = p.Position(target);
+        object euler = p.Get("Player_ann/Point/Main Camera", "Transform", "eulerAngles");
+        double pitch = ((float)euler.GetType().GetField("x").GetValue(euler) + 540) % 360 - 180;
+        double down = Math.Atan2(pivot[1] - to[1], Distance(pivot, to)) * 180 / Math.PI;
+        p.Run($"drag {Items}/TouchAear 0 {(pitch - down) * 5:0.###}");
+    }
+
+    static bool Dead(Player p, string monster) => p.Position(monster) == null || (float)p.Get(monster, "BaseMonster", "curHp") <= 0;
+
+    /// <summary>Aims at the object and holds fire until its monster is dead or the seconds pass.</summary>
+    static void ShootAt(Player p, string target, float seconds)
+    {
+        Aim(p, target);
+        p.Run($"press {Items}/FireButton");
+        p.WaitUntil(() => Dead(p, target.Split('/')[0]), seconds);
+        p.Run($"release {Items}/FireButton");
+    }
+
+    /// <summary>Both players run side by side; the first shoots the nearest monster in reach, until done or the seconds pass.</summary>
+    static bool Fight(Player p, OtherPlayer q, float seconds, Func<bool> done)
+    {
+        for (float t = 0; t < seconds && !done(); t += 2)
+        {
+            q.Start("wait 2");
+            string near = Enumerable.Range(0, 14).Select(i => i.ToString()).Where(n => !Dead(p, n))
+                .OrderBy(n => Distance(p.Position(n), p.Position("Player_ann"))).FirstOrDefault();
+            bool golem = near != null && p.Get(near, "FortGolem", "maxHp") != null;
+            if (near != null && Distance(p.Position(near), p.Position("Player_ann")) < (golem ? 30 : 12))
+                ShootAt(p, near + (golem ? "/Body" : "/Head"), 2);
+            else p.Run("wait 2");
+            q.Run("wait 0.1");
+        }
+        return done();
+    }
+
+    [Fact]
+    public void MissileHurtsMonstersOnceACooldownAndHealAddsUpToMax()
+    {
+        using var server = new Server();
+        var (p, q) = BattleTests.TwoInBattle(server, "ContenItem(Clone)[2]");
+        using var _ = q;
+        p.WaitFor("EasyTouch", 3);
+        q.Run("wait 2", $"drag {Items}/EasyTouch -100 0", "wait 0.24", $"release {Items}/EasyTouch", $"click {Items}/SkillBt", "wait 0.2");
+        p.Run("wait 0.3");
+        Assert.True(server.Logs("\"id\":\"ben\",\"protoName\":\"MsgFireSkill\""));
+        float max = (float)p.Get("Player_ben", "SyncCharacter", "hp");
+        Assert.Equal(max, (float)p.Get("Player_ben", "SyncCharacter", "curHp"));
+
+        Assert.True(BattleTests.Together(p, q, 60, () => Distance(p.Position("0"), p.Position("Player_ann")) < 3));
+        p.Run($"drag {Items}/TouchAear 0 -50", $"click {Items}/SkillBt", "wait 0.5", $"click {Items}/SkillBt", "wait 0.1");
+        Assert.Equal(2, Regex.Matches(server.Log, "\"id\":\"ann\",\"protoName\":\"MsgFireSkill\"").Count);
+        q.Run("wait 0.5");
+        Assert.Contains("Skill_Missle(Clone)", q.Show("Skill_Missle(Clone)"));
+        Assert.True(p.WaitFor("Fx_Expose(Clone)", 4));
+        Assert.True(server.Logs("MsgHit {\"id\":\"ann\",\"targetNumber\":0,\"hp\":120.0,\"damage\":80.0"));
+
+        Assert.True(Fight(p, q, 60, () => server.Log.Contains("MsgRequlTime {\"wave\":1")));
+        q.Run("wait 0.5");
+        float hurt = (float)p.Get("Player_ben", "SyncCharacter", "curHp");
+        Assert.True(hurt < max);
+        q.Run($"click {Items}/SkillBt", "wait 0.2");
+        p.Run("wait 0.3");
+        Assert.Equal(Math.Min(max, hurt + 30), (float)p.Get("Player_ben", "SyncCharacter", "curHp"));
+    }
+
+    [Fact]
+    public void ShootingKillsMonstersWaveByWaveToVictory()
+    {
+        using var server = new Server();
+        var (p, q) = BattleTests.TwoInBattle(server);
+        using var _ = q;
+        p.WaitFor("EasyTouch", 3);
+        Assert.True(BattleTests.Together(p, q, 60, () => Distance(p.Position("0"), p.Position("Player_ann")) < 12));
+
+        Aim(p, "0/Foot");
+        p.Run($"press {Items}/FireButton", "wait 0.02", $"release {Items}/FireButton", "wait 0.2");
+        Assert.True(server.Logs("\"damage\":10.0"));
+        ShootAt(p, "0/Head", 3);
+        Assert.True(server.Logs("\"damage\":32.0"));
+        p.Run("wait 0.5");
+        q.Run("wait 1");
+        Assert.Contains("MykillNumber [Text \"1\"]", p.Show("Root/Canvas/Panel"));
+        Assert.Single(Regex.Matches(p.Show("Root/Canvas/Panel/MapPanel"), "Lmap_Enmy"));
+        Assert.Contains("EnmyNumberText [Text \"1\"]", q.Show("Root/Canvas/Panel"));
+        Assert.True(Fight(p, q, 60, () => server.Log.Contains("MsgRequlTime {\"wave\":1")));
+
+        Assert.True(Fight(p, q, 1000, () => p.Show().Contains("你和你的队友们取得了胜利")));
+        Assert.True(server.Logs("MsgBattleResult {\"result\":1"));
+        p.Run("click Root/Canvas/Tip/Panel_Result(Clone)/BgImage/ReRoom");
+        Assert.True(p.WaitFor("Panel_RoomPanel(Clone)", 5));
+        p.Run("wait 1");
+        Assert.DoesNotContain("Lock(Clone)", p.Show("Root/Canvas/Panel/Panel_RoomPanel(Clone)"));
     }
 }

@@ -21,6 +21,9 @@ public sealed class Server : IDisposable
     readonly StringBuilder log = new StringBuilder();
     public string Log { get { lock (log) return log.ToString(); } }
 
+    /// <summary>Whether the text shows in the log within two seconds.</summary>
+    public bool Logs(string text) => SpinWait.SpinUntil(() => Log.Contains(text), 2000);
+
     public static int FreePort()
     {
         var l = new TcpListener(IPAddress.Loopback, 0);
@@ -108,6 +111,7 @@ public sealed class Player
         if (go == null) return null;
         Type ct = context.Assemblies.SelectMany(a => a.GetTypes()).First(t => t.Name == component);
         object c = goType.GetMethod("GetComponent", new[] { typeof(Type) }).Invoke(go, new object[] { ct });
+        if (c == null) return null;
         const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         for (Type t = ct; t != null; t = t.BaseType)
         {
@@ -123,6 +127,7 @@ public sealed class Player
     public float[] Position(string path)
     {
         object v = Get(path, "Transform", "position");
+        if (v == null) return null;
         return new[] { "x", "y", "z" }.Select(n => (float)v.GetType().GetField(n).GetValue(v)).ToArray();
     }
     public string Output => output.ToString();

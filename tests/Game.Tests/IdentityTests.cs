@@ -38,7 +38,7 @@ public class IdentityTests
         Assert.True(p.WaitFor("你通过了实名认证"));
         p.Run("wait 0.1");
         Assert.DoesNotContain("Panel_Identifi", p.Show());
-        Assert.Contains("MsgSaveIdentfi", server.Log);
+        Assert.True(server.Logs("MsgSaveIdentfi"));
         Assert.DoesNotContain("北京市东城区", server.Log);
 
         var q = Unverified(server, idCheck, "kim");

@@ -91,7 +91,7 @@ public class MenuJobTests
         CloseTip(p);
         p.Run($"click \"{list}/Soldier/BuyBt\"");
         Assert.True(p.WaitFor("GodText [Text \"100\"]"));
-        Assert.Contains("MsgBuyGoods {\"goodsName\":\"Soldier\",\"result\":0", server.Log);
+        Assert.True(server.Logs("MsgBuyGoods {\"goodsName\":\"Soldier\",\"result\":0"));
     }
 
     [Fact]
@@ -117,6 +117,6 @@ public class MenuJobTests
         Assert.DoesNotContain("Panel_ExitGmTip", again.Show());
         again.Run($"click {Option}/ExitGameBt", "wait 0.1", "click Root/Canvas/Tip/Panel_ExitGmTip(Clone)/YesBt");
         Assert.True(again.HasQuit());
-        Assert.True(SpinWait.SpinUntil(() => server.Log.Contains("closed"), 3000));
+        Assert.True(server.Logs("closed"));
     }
 }

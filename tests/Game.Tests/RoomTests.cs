@@ -54,11 +54,11 @@ public class RoomJobTests
     const string Room = "Root/Canvas/Panel/Panel_RoomPanel(Clone)";
     const string Tip = "Root/Canvas/Tip/Panel_TipPanel(Clone)";
 
-    /// <summary>ann owns a room that ben has joined; ben has map 1 unlocked and owns Soldier.</summary>
+    /// <summary>ann owns a room that ben has joined; ben has map 1 unlocked and owns Soldier and Doctor.</summary>
     public static (Player, OtherPlayer) TwoInRoom(Server server)
     {
         Wire.Send(server.Port, new MsgRegister { id = "ben", pw = "pw" }, new MsgLogin { id = "ben", pw = "pw" },
-            new MsgPassMap { mapId = 0 }, new MsgBuyGoods { goodsName = "Soldier" });
+            new MsgPassMap { mapId = 0 }, new MsgBuyGoods { goodsName = "Soldier" }, new MsgAddCoin { number = 1000 }, new MsgBuyGoods { goodsName = "Doctor" });
         var p = AccountTests.NewPlayer(server, "ann");
         var q = new OtherPlayer(server.Port);
         q.Run("wait 2", "type Root/Canvas/Panel/Panel_LoginPanel(Clone)/IdInputField ben",

@@ -43,7 +43,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public float minDistance = 1, maxDistance = 500, spatialBlend, volume = 1;
+        public float minDistance = 1, maxDistance = 500, spatialBlend;
         public AudioRolloffMode rolloffMode;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = clip != null;

@@ -15,7 +15,6 @@ namespace UnityEngine
         /// <summary>Where the log goes; the player prints it to standard output.</summary>
         public static Action<string> logger = Console.WriteLine;
         public static void Log(object message) => logger(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => logger("Warning: " + message);
         public static void LogError(object message) => logger("Error: " + message);
         public static void LogException(Exception e) => logger("Exception: " + e);
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
@@ -24,9 +23,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => Engine.FrameTime;
-        public static float fixedDeltaTime => Engine.FrameTime;
         public static float time => Engine.time;
-        public static int frameCount => Engine.frameCount;
     }
 
     public static class Application
@@ -73,7 +70,6 @@ namespace UnityEngine
             Values[key]?.Type == JTokenType.Float || Values[key]?.Type == JTokenType.Integer ? (float)Values[key] : defaultValue;
         public static string GetString(string key, string defaultValue = "") =>
             Values[key]?.Type == JTokenType.String ? (string)Values[key] : defaultValue;
-        public static void DeleteAll() { values = new JObject(); File.WriteAllText(FilePath, "{}"); }
     }
 
     public static class JsonUtility

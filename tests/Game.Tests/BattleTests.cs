@@ -10,7 +10,7 @@ public class BattleTests
     /// <summary>ann and ben in a room; ben ready, ann starts; both in the battle scene.</summary>
     public static (Player, OtherPlayer) TwoInBattle(Server server, string benPicks = null)
     {
-        var (p, q) = RoomJobTests.TwoInRoom(server);
+        var (p, q) = RoomTests.TwoInRoom(server);
         if (benPicks != null) q.Run($"click \"{Room}/CharacterPanel/Scroll View/Viewport/Content/{benPicks}\"", "wait 1");
         q.Run($"click {Room}/StartBt", "wait 1");
         p.Run("wait 0.5", $"click {Room}/StartBt");

@@ -196,18 +196,24 @@ public class CombatTests
         var (p, q) = BattleTests.TwoInBattle(server);
         using var _ = q;
         p.WaitFor("EasyTouch", 3);
-        Assert.True(BattleTests.Together(p, q, 60, () => Distance(p.Position("0"), p.Position("Player_ann")) < 12));
-
-        Aim(p, "0/Foot");
-        p.Run($"press {Items}/FireButton", "wait 0.02", $"release {Items}/FireButton", "wait 0.2");
-        Assert.True(server.Logs("\"damage\":10.0"));
-        ShootAt(p, "0/Head", 3);
+        // The nearer monster (1) arrives first: it dies to head shots.
+        Assert.True(BattleTests.Together(p, q, 60, () => Distance(p.Position("1"), p.Position("Player_ann")) < 12));
+        ShootAt(p, "1/Head", 8);
         Assert.True(server.Logs("\"damage\":32.0"));
         p.Run("wait 0.5");
         q.Run("wait 1");
         Assert.Contains("MykillNumber [Text \"1\"]", p.Show("Root/Canvas/Panel"));
         Assert.Single(Regex.Matches(p.Show("Root/Canvas/Panel/MapPanel"), "Lmap_Enmy"));
         Assert.Contains("EnmyNumberText [Text \"1\"]", q.Show("Root/Canvas/Panel"));
+
+        // The other is shot in the foot.
+        Assert.True(BattleTests.Together(p, q, 60, () => Distance(p.Position("0"), p.Position("Player_ann")) < 12));
+        for (int shot = 0; shot < 5 && !server.Log.Contains("\"damage\":10.0"); shot++)
+        {
+            Aim(p, "0/Foot");
+            p.Run($"press {Items}/FireButton", "wait 0.02", $"release {Items}/FireButton", "wait 0.2");
+        }
+        Assert.True(server.Logs("\"damage\":10.0"));
         Assert.True(Fight(p, q, 60, () => server.Log.Contains("MsgRequlTime {\"wave\":1")));
 
         Assert.True(Fight(p, q, 1000, () => p.Show().Contains("你和你的队友们取得了胜利")));

@@ -18,14 +18,6 @@ public class MenuTests
         Assert.Contains("NameText [Text \"erin\"]", main);
         Assert.Contains("HeadBt [Image fill=1 HeadImage_1] [Button]", main);
     }
-}
-
-public class MenuJobTests
-{
-    const string Main = "Root/Canvas/Panel/Panel_Main(Clone)";
-    const string Info = "Root/Canvas/Panel/Panel_Info(Clone)";
-    const string Shop = "Root/Canvas/Panel/Panel_Shop(Clone)";
-    const string Tip = "Root/Canvas/Tip/Panel_TipPanel(Clone)";
 
     static void CloseTip(Player p) => p.Run($"click {Tip}/Button", "wait 0.1");
 

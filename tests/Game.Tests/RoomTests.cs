@@ -7,6 +7,10 @@ public class RoomTests
     const string Room = "Root/Canvas/Panel/Panel_RoomPanel(Clone)";
     const string Tip = "Root/Canvas/Tip/Panel_TipPanel(Clone)";
     const string List = Hall + "/ListPanel/Scroll View/Viewport/RoomList";
+    const string Friends = Room + "/Panel_Friend";
+    const string Item = Friends + "/Scroll View/Viewport/Content/FriendInfo(Clone)";
+    const string Ask = "GameMain/Canvas/Message/MessageAddFriend/MessageTip_AddFriend(Clone)";
+    const string Invite = "GameMain/Canvas/Message/MessageInviteTip/MessageTip_AddFriend(Clone)";
 
     [Fact]
     public void HallCreatesListsAndJoinsRooms()
@@ -45,14 +49,6 @@ public class RoomTests
         p.Run($"click {Hall}/CtrlPanel/CloseBt", "wait 0.1");
         Assert.Contains("Panel_Main(Clone)", p.Show());
     }
-}
-
-public class RoomJobTests
-{
-    const string Main = "Root/Canvas/Panel/Panel_Main(Clone)";
-    const string Hall = "Root/Canvas/Panel/Panel_HallPanel(Clone)";
-    const string Room = "Root/Canvas/Panel/Panel_RoomPanel(Clone)";
-    const string Tip = "Root/Canvas/Tip/Panel_TipPanel(Clone)";
 
     /// <summary>ann owns a room that ben has joined; ben has map 1 unlocked and owns Soldier and Doctor.</summary>
     public static (Player, OtherPlayer) TwoInRoom(Server server)
@@ -112,24 +108,12 @@ public class RoomJobTests
         q.Run("wait 1");
         Assert.Contains("Text [Text \"开始游戏\"]", q.Show($"{Room}/StartBt"));
     }
-}
-
-public class FriendTests
-{
-    const string Main = "Root/Canvas/Panel/Panel_Main(Clone)";
-    const string Hall = "Root/Canvas/Panel/Panel_HallPanel(Clone)";
-    const string Room = "Root/Canvas/Panel/Panel_RoomPanel(Clone)";
-    const string Tip = "Root/Canvas/Tip/Panel_TipPanel(Clone)";
-    const string Friends = Room + "/Panel_Friend";
-    const string Item = Friends + "/Scroll View/Viewport/Content/FriendInfo(Clone)";
-    const string Ask = "GameMain/Canvas/Message/MessageAddFriend/MessageTip_AddFriend(Clone)";
-    const string Invite = "GameMain/Canvas/Message/MessageInviteTip/MessageTip_AddFriend(Clone)";
 
     [Fact]
     public void FriendRequestChatAndInvite()
     {
         using var server = new Server();
-        var (p, q) = RoomJobTests.TwoInRoom(server);
+        var (p, q) = TwoInRoom(server);
         using var _ = q;
         p.Run($"click {Room}/Player2Name/HeadImage", $"click {Room}/Player2Name/ben/AddFridenBt");
         q.Run("wait 1");

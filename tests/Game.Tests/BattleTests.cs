@@ -16,6 +16,7 @@ public class BattleTests
         p.Run("wait 0.5", $"click {Room}/StartBt");
         q.Start("wait 4");
         p.WaitFor("EnmyNumberText [Text \"2\"]", 6);
+        p.Run("wait 0.1");
         return (p, q);
     }
 
@@ -121,8 +122,7 @@ public class BattleTests
         using var _ = q;
         q.Run($"click {Hud}/UiIcon/SetBt", $"click {Hud}/MenuPanel/BgImage/LeveBt", $"click {Hud}/MenuPanel/BgImage/TipPanel/YesBt", "wait 3");
         Assert.Contains("Panel_Main(Clone)", q.Show("Root/Canvas/Panel"));
-        p.Run("wait 0.5");
-        Assert.Contains("show: nothing active at Player_ben", p.Show("Player_ben"));
+        Assert.True(p.WaitUntil(() => p.Show("Player_ben").Contains("show: nothing active at Player_ben")));
         Assert.Contains("Wepen_A(Clone)", p.Show("Gunben"));
         Assert.True(server.Logs("MsgLeaveBattle {\"id\":\"ben\",\"newOwnerId\":\"ann\""));
     }

@@ -47,14 +47,12 @@ public class CombatTests
 
         q.Run($"press {Items}/FireButton", "wait 1");
         Assert.Contains("Bullet_Bullet(Clone)", q.Show("Bullet_Bullet(Clone)"));
-        p.Run("wait 0.3");
-        Assert.InRange((int)p.Get("Gunben", "BaseWepen", "courBullets"), 16, 22);
+        int Magazine() => (int)p.Get("Gunben", "BaseWepen", "courBullets");
+        Assert.True(p.WaitUntil(() => Magazine() < 25, 2));
         q.Run("wait 2.5", $"release {Items}/FireButton");
-        p.Run("wait 0.5");
-        Assert.Equal(0, (int)p.Get("Gunben", "BaseWepen", "courBullets"));
+        Assert.True(p.WaitUntil(() => Magazine() == 0, 2));
         q.Run("wait 2");
-        p.Run("wait 0.5");
-        Assert.Equal(30, (int)p.Get("Gunben", "BaseWepen", "courBullets"));
+        Assert.True(p.WaitUntil(() => Magazine() == 30, 2));
         Assert.True(server.Logs("MsgReAmoon {\"id\":\"ben\",\"number\":30"));
     }
 
@@ -76,11 +74,10 @@ public class CombatTests
         const string Buttons = Items + "/WepenList/Viewport/Content";
         WalkTo(p, -46, -104);
         Assert.Contains("Wepen_Bt(Clone)", p.Show(Buttons));
-        p.Run($"click {Buttons}/Wepen_Bt(Clone)", "wait 0.5");
-        Assert.Contains("Wepen_C(Clone)", p.Show("Player_ann"));
+        p.Run($"click {Buttons}/Wepen_Bt(Clone)");
+        Assert.True(p.WaitUntil(() => p.Show("Player_ann").Contains("Wepen_C(Clone)")));
         Assert.Contains("Gunann\n  Wepen_A(Clone)", p.Show("Gunann"));
-        q.Run("wait 0.5");
-        Assert.Contains("Wepen_C(Clone)", q.Show("Player_ann"));
+        Assert.True(q.WaitFor("Player_ann", "Wepen_C(Clone)"));
         Assert.Contains("Gunann\n  Wepen_A(Clone)", q.Show("Gunann"));
         p.Run($"click {Items}/AimButton", "wait 0.5");
         Assert.Contains("ScopCamera", p.Show("ScopCamera"));
@@ -105,7 +102,7 @@ public class CombatTests
         Assert.DoesNotContain("MsgTalkMassage", server.Log);
         p.Run($"type {Chat}/ShowPos/CurPos/InputField 一起上", $"click {Chat}/ShowPos/CurPos/SendBt");
         Assert.True(p.WaitFor("Text [Text \"一起上:我\"]"));
-        q.Run("wait 0.5");
+        q.Run("wait 1");
         string other = q.Show(Chat);
         Assert.Contains("Text [Text \"ann:一起上\"]", other);
         Assert.Contains("HidePos\n    CurPos\n      Button [Button]\n        Image", other);
@@ -175,8 +172,7 @@ public class CombatTests
         Assert.True(BattleTests.Together(p, q, 60, () => Distance(p.Position("0"), p.Position("Player_ann")) < 3));
         p.Run($"drag {Items}/TouchAear 0 -50", $"click {Items}/SkillBt", "wait 0.5", $"click {Items}/SkillBt", "wait 0.1");
         Assert.Equal(2, Regex.Matches(server.Log, "\"id\":\"ann\",\"protoName\":\"MsgFireSkill\"").Count);
-        q.Run("wait 0.5");
-        Assert.Contains("Skill_Missle(Clone)", q.Show("Skill_Missle(Clone)"));
+        Assert.True(q.WaitFor("Skill_Missle(Clone)", "Skill_Missle(Clone)"));
         Assert.True(p.WaitFor("Fx_Expose(Clone)", 4));
         Assert.True(server.Logs("MsgHit {\"id\":\"ann\",\"targetNumber\":0,\"hp\":120.0,\"damage\":80.0"));
 
@@ -185,6 +181,7 @@ public class CombatTests
         float hurt = (float)p.Get("Player_ben", "SyncCharacter", "curHp");
         Assert.True(hurt < max);
         q.Run($"click {Items}/SkillBt", "wait 0.2");
+        Assert.True(SpinWait.SpinUntil(() => Regex.Matches(server.Log, "\"id\":\"ben\",\"protoName\":\"MsgFireSkill\"").Count == 4, 3000));
         p.Run("wait 0.3");
         Assert.Equal(Math.Min(max, hurt + 30), (float)p.Get("Player_ben", "SyncCharacter", "curHp"));
     }

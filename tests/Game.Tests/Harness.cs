@@ -190,6 +190,17 @@ public sealed class OtherPlayer : IDisposable
             $"type {login}/IdInputField {id}", $"type \"{login}/PwInputField \" pw", $"click {login}/LoginBtn", "wait 3");
     }
 
+    /// <summary>Runs frames until `show PATH` holds the text, or the seconds of game time pass.</summary>
+    public bool WaitFor(string path, string text, float seconds = 5)
+    {
+        for (float t = 0; t < seconds; t += 0.5f)
+        {
+            if (Show(path).Contains(text)) return true;
+            Run("wait 0.5");
+        }
+        return Show(path).Contains(text);
+    }
+
     /// <summary>What `show PATH` prints now.</summary>
     public string Show(string path)
     {

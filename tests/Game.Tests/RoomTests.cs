@@ -105,8 +105,7 @@ public class RoomTests
         p.Run($"click {Room}/ExitBt");
         Assert.True(p.WaitFor("退出房间"));
         Assert.Contains("Panel_HallPanel(Clone)", p.Show());
-        q.Run("wait 1");
-        Assert.Contains("Text [Text \"开始游戏\"]", q.Show($"{Room}/StartBt"));
+        Assert.True(q.WaitFor($"{Room}/StartBt", "Text [Text \"开始游戏\"]"));
     }
 
     [Fact]
@@ -116,8 +115,7 @@ public class RoomTests
         var (p, q) = TwoInRoom(server);
         using var _ = q;
         p.Run($"click {Room}/Player2Name/HeadImage", $"click {Room}/Player2Name/ben/AddFridenBt");
-        q.Run("wait 1");
-        Assert.Contains("想要和你成为好友", q.Show(Ask));
+        Assert.True(q.WaitFor(Ask, "想要和你成为好友"));
         q.Run($"click {Ask}/RefuseBt", "wait 1");
         Assert.True(p.WaitFor("对方拒绝了你..."));
         p.Run($"click {Room}/Player2Name/ben/AddFridenBt", "wait 0.1");
@@ -136,15 +134,13 @@ public class RoomTests
         Assert.DoesNotContain("MsgPrivateChat", server.Log);
         p.Run($"type {Friends}/MessageItem/InputField 你好", $"click {Friends}/MessageItem/SendBt");
         Assert.True(p.WaitFor("Text [Text \"我:你好\"]"));
-        q.Run("wait 1");
-        Assert.Contains("RedPoint", q.Show($"{Room}/FriendBt"));
+        Assert.True(q.WaitFor($"{Room}/FriendBt", "RedPoint"));
         q.Run($"click {Room}/FriendBt", $"click \"{Item}/Button\"", $"click \"{Item}/Founction/Content/TalkBt\"", "wait 0.1");
         Assert.Contains("Text [Text \"ann:你好\"]", q.Show($"{Friends}/MessageItem"));
 
         q.Run($"click {Friends}/Image/CloseBt", $"click {Room}/ExitBt", "wait 1", $"click {Tip}/Button", $"click {Hall}/CtrlPanel/CloseBt", "wait 0.5");
         p.Run($"click \"{Item}/Founction/Content/InvateBt\"");
-        q.Run("wait 1");
-        Assert.Contains("ann</color>想要邀请你和TA一起战斗", q.Show(Invite));
+        Assert.True(q.WaitFor(Invite, "ann</color>想要邀请你和TA一起战斗"));
         p.Run($"click \"{Item}/Founction/Content/InvateBt\"");
         Assert.Contains("秒后再试", p.Show("GameMain"));
         q.Run($"click {Invite}/RefuseBt", "wait 1");

@@ -176,8 +176,11 @@ public class CombatTests
         Assert.True(p.WaitFor("Fx_Expose(Clone)", 4));
         Assert.True(server.Logs("MsgHit {\"id\":\"ann\",\"targetNumber\":0,\"hp\":120.0,\"damage\":80.0"));
 
-        Assert.True(Fight(p, q, 60, () => server.Log.Contains("MsgRequlTime {\"wave\":1")));
-        q.Run("wait 0.5");
+        // Once ben is hurt (and alive), he runs out of the monsters' reach and heals.
+        Assert.True(BattleTests.Together(p, q, 60, () =>
+            !(bool)p.Get("Player_ben", "SyncCharacter", "isDide") && (float)p.Get("Player_ben", "SyncCharacter", "curHp") < max));
+        q.Run($"drag {Items}/EasyTouch 0 100", "wait 2");
+        p.Run("wait 0.5");
         float hurt = (float)p.Get("Player_ben", "SyncCharacter", "curHp");
         Assert.True(hurt < max);
         q.Run($"click {Items}/SkillBt", "wait 0.2");

@@ -10,7 +10,7 @@ public class LmapNumber : MonoBehaviour
     public void Start()
     {
         offset = 2.6f;
-        parent = GameObject.Find("Root/Canvas/Panel/MapPanel/Map").transform;
+        parent = (GameObject.Find("Root/Canvas/Panel/MapPanel/Map") ?? GameObject.Find("Root/Canvas/Panel/ExpandMapPanel/Map")).transform;
         number = transform.Find("Number");
         transform.SetParent(parent);
         transform.localScale = new Vector3(2.5f, 2.5f, 1);

@@ -12,7 +12,7 @@ public class LmapEnmysIdent : MonoBehaviour
         // World units are scaled by 2.6 into map pixels, so a world x of 10 lands at 26 on the
         // map.
         offset = 2.6f;
-        Transform parent = GameObject.Find("Root/Canvas/Panel/MapPanel/Map").transform;
+        Transform parent = (GameObject.Find("Root/Canvas/Panel/MapPanel/Map") ?? GameObject.Find("Root/Canvas/Panel/ExpandMapPanel/Map")).transform;
         transform.SetParent(parent);
         transform.localScale = new Vector3(2.5f, 2.5f, 1);
     }

@@ -348,10 +348,10 @@ public class RoomPanel : BasePanel
             players[i].nameTx.transform.GetChild(2).name = "";
             players[i].nameTx.transform.GetChild(2).GetComponent<Text>().text = "";
             players[i].nameTx.text = "";
-            if(players[i].ts.childCount>0)
+            foreach(Transform model in players[i].ts)
             {
                 Debug.Log("dstory");
-                Destroy(players[i].ts.GetChild(0).gameObject);
+                Destroy(model.gameObject);
             }
         }
         if (msgGetRoomInfo.players == null) return;

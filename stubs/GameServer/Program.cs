@@ -21,7 +21,7 @@ public class Conn
 public class Account
 {
     public string id, pw, name, headImage, character = "RichMale", text = "";
-    public int coin = 500, map;
+    public int coin = 2000, map;
     public bool verified;
     public List<string> goods = new List<string> { "RichMale" };
     public HashSet<string> friends = new HashSet<string>();
@@ -303,7 +303,8 @@ public static class GameServer
         Conn askerConn = Online(asker.id);
         if (msg.result != 0)
         {
-            Send(askerConn, new MsgAddFriendResult { result = 1, targerId = asker.id });
+            foreach (Conn to in new[] { c, askerConn })
+                Send(to, new MsgAddFriendResult { result = 1, targerId = asker.id });
             return;
         }
         me.friends.Add(asker.id);

@@ -141,14 +141,19 @@ public class UnityPlayer
         }
     }
 
-    /// <summary>The active tree under a path (every root when none), with texts, fills and button flags.</summary>
+    /// <summary>The active tree under a path (every root when none), with texts, fills, button flags and positions.</summary>
     public string Show(string path = null)
     {
         var sb = new StringBuilder();
-        void Walk(Transform t, int depth)
+        string F(float f, string format) => f.ToString(format, CultureInfo.InvariantCulture);
+        void Walk(Transform t, int depth, bool ui)
         {
             if (!t.gameObject.activeSelf) return;
             sb.Append(new string(' ', depth * 2)).Append(t.name);
+            ui |= t.GetComponent<Canvas>() != null;
+            Vector3 p = ui ? t.localPosition : t.position;
+            if (!ui) sb.Append($" @({F(p.x, "F1")}, {F(p.y, "F1")}, {F(p.z, "F1")}) yaw {F(t.eulerAngles.y, "0.#")}");
+            else if (p.x != 0 || p.y != 0) sb.Append($" @({F(p.x, "F1")}, {F(p.y, "F1")})");
             foreach (Component c in t.gameObject.GetComponents<Component>())
             {
                 switch (c)
@@ -160,14 +165,14 @@ public class UnityPlayer
                 }
             }
             sb.AppendLine();
-            foreach (Transform child in t) Walk(child, depth + 1);
+            foreach (Transform child in t) Walk(child, depth + 1, ui);
         }
-        if (path == null) foreach (GameObject root in Engine.Roots()) Walk(root.transform, 0);
+        if (path == null) foreach (GameObject root in Engine.Roots()) Walk(root.transform, 0, false);
         else
         {
             GameObject go = Find(path);
             if (go == null) return $"show: nothing active at {path}";
-            Walk(go.transform, 0);
+            Walk(go.transform, 0, go.GetComponentInParent<Canvas>() != null);
         }
         return sb.ToString().TrimEnd();
     }

@@ -37,7 +37,7 @@ public class BattleTests
     }
 
     static float Fill(string show, string name) =>
-        float.Parse(Regex.Match(show, $"NameText \\[Text \"{name}\"\\]\\s+NumberImage \\[Image fill=1\\]\\s+HpImage \\[Image fill=([0-9.E-]+)\\]").Groups[1].Value,
+        float.Parse(Regex.Match(show, $"NameText \\[Text \"{name}\"\\]\\s+NumberImage \\[Image fill=1 number_\\d\\]\\s+HpImage \\[Image fill=([0-9.E-]+)\\]").Groups[1].Value,
             System.Globalization.CultureInfo.InvariantCulture);
 
     [Fact]
@@ -53,7 +53,7 @@ public class BattleTests
         Assert.Contains("EnmyNumberText [Text \"2\"]", hud);
         Assert.Equal(2, Regex.Matches(hud, "Lmap_Enmy\\(Clone\\)").Count);
         Assert.Contains("Lmap_Player2(Clone)", hud);
-        Assert.Contains("PlayerMapIf_2(Clone)\n      Name [Text \"ben\"]", hud);
+        Assert.Matches("PlayerMapIf_2\\(Clone\\)[^\\n]*\\n\\s+Name \\[Text \"ben\"\\]", hud);
         Assert.Equal(1f, Fill(hud, "ben"));
         Assert.Contains("CenterPoin", hud);
         Assert.True(p.WaitFor("EasyTouch", 3));

@@ -40,7 +40,7 @@ public class CombatTests
         p.Run($"click {Items}/SquatButton", "wait 0.5");
 
         p.Run($"click {Items}/AimButton", "wait 0.5");
-        Assert.Contains("CamerPosition\n                              Main Camera", p.Show("Player_ann"));
+        Assert.Matches("CamerPosition[^\\n]*\\n\\s+Main Camera", p.Show("Player_ann"));
         Assert.DoesNotContain("Up", p.Show($"{Hud}/UiIcon/CenterPoin"));
         p.Run($"click {Items}/AimButton", "wait 0.2");
         Assert.Contains("Up", p.Show($"{Hud}/UiIcon/CenterPoin"));
@@ -76,9 +76,9 @@ public class CombatTests
         Assert.Contains("Wepen_Bt(Clone)", p.Show(Buttons));
         p.Run($"click {Buttons}/Wepen_Bt(Clone)");
         Assert.True(p.WaitUntil(() => p.Show("Player_ann").Contains("Wepen_C(Clone)")));
-        Assert.Contains("Gunann\n  Wepen_A(Clone)", p.Show("Gunann"));
+        Assert.Matches("Gunann[^\\n]*\\n\\s+Wepen_A\\(Clone\\)", p.Show("Gunann"));
         Assert.True(q.WaitFor("Player_ann", "Wepen_C(Clone)"));
-        Assert.Contains("Gunann\n  Wepen_A(Clone)", q.Show("Gunann"));
+        Assert.Matches("Gunann[^\\n]*\\n\\s+Wepen_A\\(Clone\\)", q.Show("Gunann"));
         p.Run($"click {Items}/AimButton", "wait 0.5");
         Assert.Contains("ScopCamera", p.Show("ScopCamera"));
         p.Run($"click {Items}/AimButton", "wait 0.2");
@@ -105,7 +105,7 @@ public class CombatTests
         q.Run("wait 1");
         string other = q.Show(Chat);
         Assert.Contains("Text [Text \"ann:一起上\"]", other);
-        Assert.Contains("HidePos\n    CurPos\n      Button [Button]\n        Image", other);
+        Assert.Matches("HidePos[^\\n]*\\n\\s+CurPos[^\\n]*\\n\\s+Button \\[Button\\]\\n\\s+Image", other);
     }
 
     static float Distance(float[] a, float[] b) => (float)Math.Sqrt((a[0] - b[0]) * (a[0] - b[0]) + (a[2] - b[2]) * (a[2] - b[2]));
@@ -214,7 +214,12 @@ public class CombatTests
             p.Run($"press {Items}/FireButton", "wait 0.02", $"release {Items}/FireButton", "wait 0.2");
         }
         Assert.True(server.Logs("\"damage\":10.0"));
+        // The next wave comes while the big map is open: its markers go on the map and stay there.
+        p.Run("click Root/Canvas/Panel/ExpandMapBt");
         Assert.True(Fight(p, q, 60, () => server.Log.Contains("MsgRequlTime {\"wave\":1")));
+        Assert.True(p.WaitUntil(() => Regex.Matches(p.Show("Root/Canvas/Panel/ExpandMapPanel"), "Lmap_Enmy").Count == 3));
+        p.Run("click Root/Canvas/Panel/ReduceMapBt", "wait 0.1");
+        Assert.Equal(3, Regex.Matches(p.Show("Root/Canvas/Panel/MapPanel"), "Lmap_Enmy").Count);
 
         Assert.True(Fight(p, q, 1000, () => p.Show().Contains("你和你的队友们取得了胜利")));
         Assert.True(server.Logs("MsgBattleResult {\"result\":1"));

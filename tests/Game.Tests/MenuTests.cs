@@ -13,7 +13,7 @@ public class MenuTests
     {
         using var server = new Server();
         var p = AccountTests.NewPlayer(server, "erin");
-        Assert.True(p.WaitFor("GodText [Text \"500\"]"));
+        Assert.True(p.WaitFor("GodText [Text \"2000\"]"));
         string main = p.Show(Main);
         Assert.Contains("NameText [Text \"erin\"]", main);
         Assert.Contains("HeadBt [Image fill=1 HeadImage_1] [Button]", main);
@@ -71,19 +71,20 @@ public class MenuTests
         p.Run($"click {Main}/ShopBt");
         Assert.True(p.WaitFor("Soldier"));
         string goods = p.Show(list);
-        Assert.Contains("RichMale\n    Character [Image fill=1] [Button]\n    BuyBt [Button]\n      Text [Text \"已拥有\"]", goods);
+        Assert.Contains("RichMale\n    Character [Image fill=1 CharImage_RichMaleG] [Button]\n    BuyBt [Button]\n      Text [Text \"已拥有\"]", goods);
         Assert.Contains("Text [Text \"买 ¥400\"]", goods);
         p.Run($"click \"{list}/Doctor/Character\"");
         string info = p.Show($"{Shop}/InfoPanel");
         Assert.Contains("NameText [Text \"医生\"]", info);
         Assert.Contains("SpeedText [Text \"4.5\"]", info);
         Assert.Contains("LifeText [Text \"120\"]", info);
-        p.Run($"click \"{list}/Worker/BuyBt\"", "wait 0.1");
+        p.Run($"click \"{list}/Doctor/BuyBt\"");
+        Assert.True(p.WaitFor("GodText [Text \"1200\"]"));
+        p.Run($"click \"{list}/Worker/BuyBt\"");
+        Assert.True(p.WaitFor("GodText [Text \"0\"]"));
+        Assert.True(server.Logs("MsgBuyGoods {\"goodsName\":\"Worker\",\"result\":0"));
+        p.Run($"click \"{list}/Soldier/BuyBt\"", "wait 0.1");
         Assert.Contains("金币不足！", p.Show(Tip));
-        CloseTip(p);
-        p.Run($"click \"{list}/Soldier/BuyBt\"");
-        Assert.True(p.WaitFor("GodText [Text \"100\"]"));
-        Assert.True(server.Logs("MsgBuyGoods {\"goodsName\":\"Soldier\",\"result\":0"));
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class RoomTests
@@ -54,7 +55,7 @@ public class RoomTests
     public static (Player, OtherPlayer) TwoInRoom(Server server)
     {
         Wire.Send(server.Port, new MsgRegister { id = "ben", pw = "pw" }, new MsgLogin { id = "ben", pw = "pw" },
-            new MsgPassMap { mapId = 0 }, new MsgBuyGoods { goodsName = "Soldier" }, new MsgAddCoin { number = 1000 }, new MsgBuyGoods { goodsName = "Doctor" });
+            new MsgPassMap { mapId = 0 }, new MsgBuyGoods { goodsName = "Soldier" }, new MsgBuyGoods { goodsName = "Doctor" });
         var p = AccountTests.NewPlayer(server, "ann");
         var q = new OtherPlayer(server.Port);
         q.Run("wait 2", "type Root/Canvas/Panel/Panel_LoginPanel(Clone)/IdInputField ben",
@@ -73,7 +74,7 @@ public class RoomTests
         using var server = new Server();
         var (p, q) = TwoInRoom(server);
         using var _ = q;
-        Assert.Contains("OwenerImage [Image", p.Show($"{Room}/Player1Name/HeadImage"));
+        Assert.Contains("OwenerImage", p.Show($"{Room}/Player1Name/HeadImage"));
         Assert.Contains("Text [Text \"开始游戏\"]", p.Show($"{Room}/StartBt"));
         Assert.Contains("Text [Text \"准备\"]", q.Show($"{Room}/StartBt"));
         Assert.DoesNotContain("Ready", p.Show($"{Room}/Player2Name"));
@@ -81,9 +82,12 @@ public class RoomTests
         q.Run($"click {Room}/StartBt", "wait 1");
         Assert.Contains("Text [Text \"已准备\"]", q.Show($"{Room}/StartBt"));
         Assert.True(p.WaitFor("Ready [Image"));
-        q.Run($"click {Room}/StartBt", "wait 1");
+        // Three room updates reach ann in one frame: each slot still holds one model.
+        q.Run($"click {Room}/StartBt", $"click {Room}/StartBt", $"click {Room}/StartBt", "wait 1");
         p.Run("wait 0.5");
         Assert.DoesNotContain("Ready", p.Show($"{Room}/Player2Name"));
+        Assert.Single(Regex.Matches(p.Show($"{Room}/Player1Pos"), "Character_"));
+        Assert.Single(Regex.Matches(p.Show($"{Room}/Player2Pos"), "Character_"));
         p.Run($"click {Room}/StartBt");
         Assert.True(p.WaitFor("所有玩家准备才可以开始游戏"));
         p.Run($"click {Tip}/Button", "wait 0.1");

@@ -242,6 +242,7 @@ public static class GameServer
         a.goods.Add(msg.goodsName);
         Send(c, new MsgBuyGoods { goodsName = msg.goodsName, result = 0 });
         Send(c, new MsgGetDate { coin = a.coin, text = a.text });
+        OnMsgGetShopDate(c, null);
     }
 
     static void OnMsgAddCoin(Conn c, MsgAddCoin msg)
@@ -287,7 +288,8 @@ public static class GameServer
     static void OnMsgGetFriendsInfo(Conn c, MsgGetFriendsInfo msg)
     {
         if (c.account == null) return;
-        Send(c, new MsgGetFriendsInfo { infos = c.account.friends.Select(AccountOf).Where(a => a != null).Select(InfoOf).ToArray() });
+        Send(c, new MsgGetFriendsInfo { infos = c.account.friends.Select(AccountOf).Where(a => a != null)
+            .Select(a => Online(a.id) != null ? InfoOf(a) : new FriendInfo { id = a.id, name = a.name, headImage = "" }).ToArray() });
     }
 
     static void OnMsgAddFriend(Conn c, MsgAddFriend msg)

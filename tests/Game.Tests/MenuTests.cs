@@ -80,6 +80,8 @@ public class MenuTests
         Assert.Contains("LifeText [Text \"120\"]", info);
         p.Run($"click \"{list}/Doctor/BuyBt\"");
         Assert.True(p.WaitFor("GodText [Text \"1200\"]"));
+        Assert.True(p.WaitUntil(() => p.Show($"{list}/Doctor").Contains("Text [Text \"已拥有\"]")));
+        Assert.Contains("Text [Text \"买 ¥1200\"]", p.Show($"{list}/Worker"));
         p.Run($"click \"{list}/Worker/BuyBt\"");
         Assert.True(p.WaitFor("GodText [Text \"0\"]"));
         Assert.True(server.Logs("MsgBuyGoods {\"goodsName\":\"Worker\",\"result\":0"));

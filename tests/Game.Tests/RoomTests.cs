@@ -156,5 +156,7 @@ public class RoomTests
         q.Dispose();
         p.Run("wait 1", $"type {Friends}/MessageItem/InputField 在吗", $"click {Friends}/MessageItem/SendBt");
         Assert.True(p.WaitFor("目前不支持离线发送"));
+        p.Run($"click {Room}/ExitBt", "wait 1", $"click {Tip}/Button", $"click {Hall}/CtrlPanel/CreatBt", "wait 1", $"click {Tip}/Button", $"click {Room}/FriendBt");
+        Assert.True(p.WaitUntil(() => p.Show(Item).Contains("Image [Image fill=1 HeadImage_disconect]")));
     }
 }

@@ -9,11 +9,13 @@ public class AmmonBuding : MonoBehaviour
     {
         if (other.transform.tag == "Player")
         {
-            ctrlCharacter = other.transform.GetComponent<CtrlCharacter>();
-            if (ctrlCharacter == null)
+            // Only the local player is refilled; another player entering leaves its refill running.
+            CtrlCharacter character = other.transform.GetComponent<CtrlCharacter>();
+            if (character == null)
             {
                 return;
             }
+            ctrlCharacter = character;
             StartCoroutine(AddAmmon());
 
         }
@@ -21,7 +23,7 @@ public class AmmonBuding : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        if (other.transform.tag == "Player")
+        if (other.transform.tag == "Player" && other.transform.GetComponent<CtrlCharacter>() == ctrlCharacter)
         {
             ctrlCharacter = null;
 

@@ -103,6 +103,7 @@ public class BaseCharacter : MonoBehaviour
                 bodySoundPlayer.PlayAudioLoop("Sound_Walk");
                 animationCtr.UnPlayAnimation("Run");
                 animationCtr.PlayAnimation("Hr", hr);
+                animationCtr.PlayAnimation("Ve", ve);
                 return;
             }
             bodySoundPlayer.PlayAudioLoop("Sound_Run");
@@ -114,6 +115,7 @@ public class BaseCharacter : MonoBehaviour
             bodySoundPlayer.PlayAudioLoop("Sound_Walk");
             animationCtr.UnPlayAnimation("Run");
             animationCtr.PlayAnimation("Hr", hr);
+            animationCtr.PlayAnimation("Ve", ve);
         }
 
     }

@@ -236,6 +236,7 @@ public class BaseMonster : MonoBehaviour
         {
             imCtr.PlayeAnimation("Run");
             soundPlayer.PlayAudioLoop("Sound_MonsterRun");
+            lastState = curState;
             return;
         }
         soundPlayer.CanselPlayAudio();

@@ -93,9 +93,9 @@ public class BaseWepen : MonoBehaviour
        //获取基础枪械配置信息
         Dictionary<string, string> dic = ConfigFileManager.configDic[name];
         //枪械射击cd
-        fireCd = float.Parse(dic["fireCd"]);
+        fireCd = float.Parse(dic["fireCd"], System.Globalization.CultureInfo.InvariantCulture);
         //枪口cd
-        courCd = float.Parse(dic["courCd"]);
+        courCd = float.Parse(dic["courCd"], System.Globalization.CultureInfo.InvariantCulture);
         //弹夹大小
         maxBullets = int.Parse(dic["maxBullets"]);
         //弹夹实际可装弹量大小
@@ -103,9 +103,9 @@ public class BaseWepen : MonoBehaviour
         //伤害
         damage = int.Parse(dic["damage"]);
         //子弹速度
-        bulletSpeed = float.Parse(dic["bulletSpeed"]);
+        bulletSpeed = float.Parse(dic["bulletSpeed"], System.Globalization.CultureInfo.InvariantCulture);
         //子弹射击距离
-        bulletDistance = float.Parse(dic["bulletDistance"]);
+        bulletDistance = float.Parse(dic["bulletDistance"], System.Globalization.CultureInfo.InvariantCulture);
         //枪械类型
         wepenType = dic["wepenType"];
         //枪口声音

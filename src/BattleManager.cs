@@ -156,8 +156,9 @@ public class BattleManager : MonoBehaviour
         {
             player = GetCharacter(msg.id);
         }
-        // Keeps a repeated death message from playing Die or raising dieEvent a second time.
-        if (player.isDide)
+        // Keeps a repeated death message, or one for a player no longer here, from playing Die or
+        // raising dieEvent.
+        if (player == null || player.isDide)
         {
             return;
         }
@@ -473,7 +474,7 @@ public class BattleManager : MonoBehaviour
         {
             if (character != null)
             {
-                GameObject.Destroy(character);
+                GameObject.Destroy(character.gameObject);
             }
         }
         characters.Clear();
@@ -482,7 +483,7 @@ public class BattleManager : MonoBehaviour
         {
             if (enmy != null)
             {
-                GameObject.Destroy(enmy);
+                GameObject.Destroy(enmy.gameObject);
             }
         }
         enmys.Clear();

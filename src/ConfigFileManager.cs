@@ -20,7 +20,7 @@ public class ConfigFileManager
         string val = null;
         TextAsset textAsset = ResourceFactory<TextAsset>.LoadResource(fileName);
         string text = textAsset.text;
-        text.Trim();
+        text = text.Trim();
         string[] lineS = text.Split('\n');
         for (int i = 0; i < lineS.Length; i++)
         {
@@ -41,7 +41,7 @@ public class ConfigFileManager
                     key = temp[0].Trim();
                     // Trim also strips the '\r' left at the end of lines in CRLF files.
                     val = temp[1].Trim(); 
-                    configDic[cm].Add(key,val);
+                    configDic[cm][key] = val;
                 }
             }
             

@@ -89,6 +89,7 @@ public class CtrlCharacter : BaseCharacter
         if (!isOnLand && animator.GetBool("Aim"))
         {
             ResetAimCamer();
+            centerPoint.GetComponent<CenterPoint>().Show();
         }
 
 

@@ -72,6 +72,9 @@ public class FriendsPanel : MonoBehaviour {
     private void OnMsgGetNewFriendInfo(MsgBase msgBase)
     {
         var msg = (MsgGetNewFriendInfo)msgBase;
+        // A friend already listed keeps the entry it has.
+        if (messageContents.ContainsKey(msg.info.id))
+            return;
         GeneratFriendInfo(msg.info);
     }
 
@@ -79,10 +82,11 @@ public class FriendsPanel : MonoBehaviour {
     {
         Debug.Log("private");
         var msg = (MsgPrivateChat)msgBase;
-        // A non-zero result still falls through and echoes the message locally.
+        // A non-zero result shows the tip and echoes nothing.
         if(msg.result != 0)
         {
             MessageTipManager.GenerateNewTipMesg<MessageTipNomTip>("抱歉...", "目前不支持离线发送");
+            return;
         }
         if(msg.Id == GameMain.Instance.id)
         {
@@ -117,6 +121,9 @@ public class FriendsPanel : MonoBehaviour {
     private void OnMsgGetFriendsInfo(MsgBase msgBase)
     {
         var msg = (MsgGetFriendsInfo)msgBase;
+        // The function menu may sit under an entry; it is taken back before the entries go.
+        functionTs.gameObject.SetActive(false);
+        functionTs.SetParent(transform);
         // Destroy is deferred to end of frame, so children are removed from the last index down.
         if(friendContent.childCount>0)
         {
@@ -169,10 +176,11 @@ public class FriendsPanel : MonoBehaviour {
         go.transform.localPosition = Vector3.zero;
         go.gameObject.SetActive(true);
 
+        // A list refresh keeps the chat pane and invite cooldown an id already has.
+        if (messageContents.ContainsKey(info.id))
+            return;
         var temp = Instantiate(messageCont);
         var point = temp.transform.Find("Viewport/Content");
-        // Dictionary.Add throws on a duplicate id, so a friend arriving twice, or a list refresh
-        // after entries exist, fails here since neither dictionary is cleared.
         messageContents.Add(info.id, point);
         temp.gameObject.SetActive(false);
         temp.transform.SetParent(messagePanel);

@@ -73,11 +73,9 @@ public class ItemListContent : MonoBehaviour
     //添加武器按键
     public void AddWepenBt(BaseWepen wepen)
     {
-        // This path is relative to this object, unlike the WepenList/Viewport/Content path set in
-        // Start.
         if (content == null)
         {
-            content = transform.Find("Viewport/Content");
+            content = transform.Find("WepenList/Viewport/Content");
         }
 
         // Keys are weapon object names, so two weapons sharing a name get only one button.

@@ -15,15 +15,13 @@ public class LmapManager : MonoBehaviour
  
         foreach (string key in numbers.Keys)
         {
-            // This destroys the marker component, not its GameObject, unlike RemoveNumber and
-            // RemoveEnmyIdent.
-            Destroy(numbers[key]);
+            Destroy(numbers[key].gameObject);
         }
         numbers.Clear();
 
         foreach (int key in enmyIdens.Keys)
         {
-            Destroy(enmyIdens[key]);
+            Destroy(enmyIdens[key].gameObject);
         }
         enmyIdens.Clear();
     }

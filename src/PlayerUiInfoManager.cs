@@ -36,23 +36,22 @@ public class PlayerUiInfoManager
     {
         foreach (string key in infors.Keys)
         {
-            // Only the component is destroyed here; RemoveInfo destroys the GameObject.
-            Object.Destroy(infors[key]);
+            Object.Destroy(infors[key].gameObject);
         }
         infors.Clear();
 
         foreach (string key in hps.Keys)
         {
-            Object.Destroy(hps[key]);
+            Object.Destroy(hps[key].gameObject);
         }
         hps.Clear();
     }
 
     public static void RemoveInfo(string id)
     {
-        // For the local player's id infors has no entry, so this indexer throws before the hp
-        // entry is removed.
-        Object.Destroy(infors[id].gameObject);
+        // For the local player's id infors has no entry, so only the hp bar is removed.
+        if (infors.ContainsKey(id))
+            Object.Destroy(infors[id].gameObject);
         Object.Destroy(hps[id].gameObject);
         infors.Remove(id);
         hps.Remove(id);

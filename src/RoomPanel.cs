@@ -329,6 +329,7 @@ public class RoomPanel : BasePanel
     private void OnMsgGetRoomInfo(MsgBase msgBase)
     {
         MsgGetRoomInfo msgGetRoomInfo= (MsgGetRoomInfo)msgBase;
+        curMap = msgGetRoomInfo.map;
         if (msgGetRoomInfo.map==0)
         {
             SceneConfig.Day();

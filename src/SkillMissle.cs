@@ -65,7 +65,7 @@ public class SkillMissle : BaseSkill
                 BaseMonster enmy = cols[i].transform.GetComponent<BaseMonster>();
                 if (enmy==null)
                 {
-                    return;
+                    continue;
                 }
                 HitTarget(enmy);
             }

@@ -38,6 +38,11 @@ public class StartBuding : MonoBehaviour
         startEvent -= PlayeStartAnimation;
     }
 
+    private void OnDestroy()
+    {
+        startEvent -= PlayeStartAnimation;
+    }
+
     public IEnumerator InIitPlay()
     {
         float timer = 0;

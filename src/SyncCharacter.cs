@@ -24,9 +24,11 @@ public class SyncCharacter : BaseCharacter
         // send interval.
         c_p = Vector3.SmoothDamp(c_p, forecastPos, ref refPos, 0.1f);
         transform.position = c_p;
-        // Euler angles are smoothed component-wise, so a turn across 0/360 takes the long way
-        // round.
-        transform.eulerAngles = Vector3.SmoothDamp(transform.eulerAngles, forecastRot, ref refRot, 0.1f);
+        // Euler angles are smoothed component-wise as angles, so a turn across 0/360 takes the short
+        // way round.
+        Vector3 c_r = transform.eulerAngles;
+        transform.eulerAngles = new Vector3(Mathf.SmoothDampAngle(c_r.x, forecastRot.x, ref refRot.x, 0.1f),
+            Mathf.SmoothDampAngle(c_r.y, forecastRot.y, ref refRot.y, 0.1f), Mathf.SmoothDampAngle(c_r.z, forecastRot.z, ref refRot.z, 0.1f));
     }
 
     public void SyncPos(MsgSyncPlayer msg)

@@ -157,6 +157,19 @@ namespace UnityEngine
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0, 1);
+        static float DeltaAngle(float current, float target)
+        {
+            float d = (target - current) % 360f;
+            return d > 180f ? d - 360f : d < -180f ? d + 360f : d;
+        }
+        /// <summary>SmoothDamp toward the target angle taken the short way round.</summary>
+        public static float SmoothDampAngle(float current, float target, ref float velocity, float smoothTime)
+        {
+            Vector3 v = new Vector3(velocity, 0, 0);
+            float r = Vector3.SmoothDamp(new Vector3(current, 0, 0), new Vector3(current + DeltaAngle(current, target), 0, 0), ref v, smoothTime).x;
+            velocity = v.x;
+            return r;
+        }
     }
 
     public struct Color

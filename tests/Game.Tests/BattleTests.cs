@@ -65,7 +65,16 @@ public class BattleTests
         Assert.Contains("MapPanel\n    Map", p.Show(Hud));
         Assert.Contains("Player_ann", q.Show("Player_ann"));
         Assert.Contains("EnmyNumberText [Text \"2\"]", q.Show(Hud));
+
+        // A monster running on from afar plays its run once, not anew each frame.
+        object Run() => ((System.Collections.IDictionary)p.Get("0", "Animator", "current"))[0];
+        Assert.True(p.WaitUntil(() => Run() != null && Field(Field(Run(), "Item1"), "name").Equals("Run")));
+        object running = Field(Run(), "Item2");
+        p.Run("wait 0.5");
+        Assert.Equal(running, Field(Run(), "Item2"));
     }
+
+    static object Field(object o, string name) => o.GetType().GetField(name).GetValue(o);
 
     [Fact]
     public void MonstersHurtPlayersWhoDieAndRevive()

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -28,6 +29,18 @@ public class CombatTests
         q.Run($"drag {Items}/EasyTouch 0 100", "wait 1", $"release {Items}/EasyTouch", "wait 0.2");
         p.Run("wait 1");
         Assert.InRange(p.Position("Player_ben")[2] - start[2] - walked, 5f, 6f);
+        // While ben walks, his forward push drives his walk blend on ann's screen.
+        q.Start($"drag {Items}/EasyTouch 0 50", "wait 1");
+        Assert.True(p.WaitUntil(() => ((Dictionary<string, float>)p.Get("Player_ben/Character_RichMale(Clone)", "Animator", "floats")).GetValueOrDefault("Ve") > 0.4f, 2));
+        q.Run($"release {Items}/EasyTouch", "wait 0.2");
+
+        // ben turns left across north: on ann's screen he turns the short way round, never through the south.
+        q.Start($"drag {Items}/TouchAear -100 0", "wait 2");
+        var yaws = new List<float>();
+        for (int i = 0; i < 20; i++) { p.Run("wait 0.1"); yaws.Add(Y(p.Get("Player_ben", "Transform", "eulerAngles"))); }
+        q.Run("wait 0.1");
+        Assert.All(yaws, y => Assert.False(y > 1 && y < 339, $"yaw {y}"));
+        Assert.InRange(yaws.Last(), 339f, 341f);
 
         p.Run($"drag {Items}/TouchAear 100 0", "wait 0.1");
         Assert.InRange(Y(p.Get("Player_ann", "Transform", "eulerAngles")), 19.5f, 20.5f);
@@ -85,6 +98,18 @@ public class CombatTests
 
         int ammo = (int)p.Get("Player_ann", "CtrlCharacter", "myAmoon");
         WalkTo(p, -30, -100);
+        p.Run("wait 2.1");
+        Assert.Equal(ammo + 120, (int)p.Get("Player_ann", "CtrlCharacter", "myAmoon"));
+
+        // ben walks onto the ammo point and off again while ann stays on it: her refill goes on.
+        float[] b = p.Position("Player_ben");
+        float dx = -30 - b[0], dz = -100 - b[2], d = (float)Math.Sqrt(dx * dx + dz * dz);
+        q.Start($"drag {Items}/EasyTouch {dx / d * 60:0.###} {dz / d * 60:0.###}", $"wait {d / 4:0.##}",
+            $"drag {Items}/EasyTouch {-dx / d * 60:0.###} {-dz / d * 60:0.###}", $"wait {d / 4:0.##}", $"release {Items}/EasyTouch");
+        p.Run($"wait {d / 2 + 1:0.##}");
+        q.Run("wait 0.1");
+        p.Run("wait 0.5");
+        ammo = (int)p.Get("Player_ann", "CtrlCharacter", "myAmoon");
         p.Run("wait 2.1");
         Assert.Equal(ammo + 120, (int)p.Get("Player_ann", "CtrlCharacter", "myAmoon"));
     }

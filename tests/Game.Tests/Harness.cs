@@ -161,7 +161,11 @@ public sealed class OtherPlayer : IDisposable
         string dll = Path.Combine(Repo.Here, "Player.dll");
         var all = new[] { "serverIp=127.0.0.1", "serverPort=" + port }.Concat(args);
         Environment.SetEnvironmentVariable("PLAYERPREFS", prefs);
+        // The second player runs in a locale that writes decimals with a comma.
+        string lang = Environment.GetEnvironmentVariable("LANG");
+        Environment.SetEnvironmentVariable("LANG", "de_DE.UTF-8");
         process = Repo.Start(dll, string.Join(" ", all), line => { lock (output) output.AppendLine(line); });
+        Environment.SetEnvironmentVariable("LANG", lang);
     }
 
     /// <summary>Runs the commands and waits until the player has done them all.</summary>

@@ -110,6 +110,15 @@ public class RoomTests
         Assert.True(p.WaitFor("退出房间"));
         Assert.Contains("Panel_HallPanel(Clone)", p.Show());
         Assert.True(q.WaitFor($"{Room}/StartBt", "Text [Text \"开始游戏\"]"));
+
+        // ben, now owner, picks map 1; ann joins and owns the room once ben leaves: she can go back to map 0.
+        q.Run($"click \"{maps}/Map1\"", "wait 1");
+        p.Run($"click {Tip}/Button", $"click {Hall}/CtrlPanel/ReflBt", "wait 1", $"click \"{List}/Room(Clone)/1\"");
+        Assert.True(p.WaitFor("Player1Name [Text \"ann\"]"));
+        q.Run($"click {Room}/ExitBt", "wait 1");
+        Assert.True(p.WaitUntil(() => p.Show($"{Room}/StartBt").Contains("开始游戏")));
+        p.Run($"click \"{maps}/Map0\"");
+        Assert.True(server.Logs("MsgChangeMap {\"mapId\":0"));
     }
 
     [Fact]
@@ -156,6 +165,7 @@ public class RoomTests
         q.Dispose();
         p.Run("wait 1", $"type {Friends}/MessageItem/InputField 在吗", $"click {Friends}/MessageItem/SendBt");
         Assert.True(p.WaitFor("目前不支持离线发送"));
+        Assert.DoesNotContain("我:在吗", p.Show($"{Friends}/MessageItem"));
         p.Run($"click {Room}/ExitBt", "wait 1", $"click {Tip}/Button", $"click {Hall}/CtrlPanel/CreatBt", "wait 1", $"click {Tip}/Button", $"click {Room}/FriendBt");
         Assert.True(p.WaitUntil(() => p.Show(Item).Contains("Image [Image fill=1 HeadImage_disconect]")));
     }

@@ -299,7 +299,7 @@ public class BaseCharacter : MonoBehaviour
         Vector3 max = transform.position + Vector3.up * capsuleCollider.height * 0.5f;
         float radiu = capsuleCollider.radius - 0.1f;
         // Only colliders on the "bulletTarg" layer count as ground.
-        Collider[] cols = Physics.OverlapCapsule(min, max, radiu, LayerMask.GetMask(new string[] { "bulletTarg" }));
+        Collider[] cols = Physics.OverlapCapsule(min, max, radiu, LayerMask.GetMask("bulletTarg"));
 
         Debug.DrawLine(max, min, Color.red);
 

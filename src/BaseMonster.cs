@@ -116,7 +116,7 @@ public class BaseMonster : MonoBehaviour
     {
         Vector3 target = transform.position + transform.forward * atkRange;
         soundPlayer.PlayAudio(atkSound);
-        Collider[] colliders = Physics.OverlapSphere(target, atkRange, LayerMask.GetMask(new string[] { "character" }));
+        Collider[] colliders = Physics.OverlapSphere(target, atkRange, LayerMask.GetMask("character"));
         foreach (var item in colliders)
         {
 

@@ -269,7 +269,7 @@ public class CtrlCharacter : BaseCharacter
         }
 
         Ray ray = Camera.main.ScreenPointToRay(new Vector3(Screen.width / 2 + hr, Screen.height / 2 + hv));
-        if (Physics.Raycast(ray, out RaycastHit hit, myWepen.bulletDistance, LayerMask.GetMask(new string[] { "bulletTarg" })))
+        if (Physics.Raycast(ray, out RaycastHit hit, myWepen.bulletDistance, LayerMask.GetMask("bulletTarg")))
         {
             myWepen.bulletDistnt = hit.point;
         }

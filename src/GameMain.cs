@@ -244,7 +244,7 @@ public class GameMain : MonoBehaviour
     /// </summary>
     public void ReRoomEvent(MsgBase msg)
     {
-        NetManager.Send((MsgReRoom)msg);
+        NetManager.Send(msg);
         NetManager.Send(new MsgGetDate { });
         lodeFinshTodo -= ReRoomEvent;
     }
@@ -279,7 +279,7 @@ public class GameMain : MonoBehaviour
         // done; with no subscriber this call throws.
         if (pram.Length >= 1)
         {
-            lodeFinshTodo((MsgBase)(pram[0]));
+            lodeFinshTodo((MsgBase)pram[0]);
         }
     }
 }

@@ -108,7 +108,7 @@ public class IdentifiPanel : BasePanel {
         {
             // Any ASCII character (code 127 or below), including spaces and digits, rejects the
             // name; other non-ASCII characters pass.
-            if((int)arr[i] <=127) //不是中文
+            if(arr[i] <=127) //不是中文
             {
                 return false;
             }

@@ -20,9 +20,9 @@ public class MessageTipManager
         tipObj.transform.SetParent(messageParent);
         tipObj.transform.localScale = Vector3.one;
         tipObj.transform.localPosition = Vector3.zero;
-        (tipObj.transform as RectTransform).anchorMax = Vector2.one;
-        (tipObj.transform as RectTransform).anchorMin = Vector2.zero;
-        (tipObj.transform as RectTransform).sizeDelta = Vector4.zero;
+        rectTran.anchorMax = Vector2.one;
+        rectTran.anchorMin = Vector2.zero;
+        rectTran.sizeDelta = Vector4.zero;
         T ttt=tipObj.AddComponent<T>();
         ttt.Init();
         ttt.Show(parm);

@@ -282,7 +282,7 @@ public class RoomPanel : BasePanel
     /// <param name="msgBase"></param>
     private void OnMsgChangeReady(MsgBase msgBase)
     {
-        MsgChangeReady readys= ((MsgChangeReady)msgBase);
+        MsgChangeReady readys= (MsgChangeReady)msgBase;
         for(int i = 0;i< readys.readyInfo.Length;i++)
         {
             ChangeReady(readys.readyInfo[i]);

@@ -50,9 +50,9 @@ public class BaseMonster : MonoBehaviour
         soundPlayer = gameObject.AddComponent<SoundPlayer>();
         soundPlayer.Init();
         soundPlayer.SetDistance(0, 10);
-        var a = GetComponent<AudioSource>();
-        a.spatialBlend = 1;
-        a.rolloffMode = AudioRolloffMode.Linear;
+        var audioSource = GetComponent<AudioSource>();
+        audioSource.spatialBlend = 1;
+        audioSource.rolloffMode = AudioRolloffMode.Linear;
         curState = State.idel;
         curHp = maxHp;
         curSpeed = speed;
@@ -106,17 +106,17 @@ public class BaseMonster : MonoBehaviour
     }
     public void CheckAttackOver()
     {
-        AnimatorStateInfo a = animator.GetCurrentAnimatorStateInfo(0);
-        if (a.IsName("Attack") && a.normalizedTime > 1)
+        AnimatorStateInfo stateInfo = animator.GetCurrentAnimatorStateInfo(0);
+        if (stateInfo.IsName("Attack") && stateInfo.normalizedTime > 1)
         {
             curState = State.idel;
         }
     }
     public void CheckHit()
     {
-        Vector3 target = transform.position + transform.forward * atkRange;
+        Vector3 atkCenter = transform.position + transform.forward * atkRange;
         soundPlayer.PlayAudio(atkSound);
-        Collider[] colliders = Physics.OverlapSphere(target, atkRange, LayerMask.GetMask("character"));
+        Collider[] colliders = Physics.OverlapSphere(atkCenter, atkRange, LayerMask.GetMask("character"));
         foreach (var item in colliders)
         {
 
@@ -147,14 +147,14 @@ public class BaseMonster : MonoBehaviour
             return;
         }
         var msg = new MsgSetTarget();
-        string[] a = new string[BattleManager.characters.Count];
-        int index = 0;
+        string[] ids = new string[BattleManager.characters.Count];
+        int i = 0;
         foreach (var item in BattleManager.characters.Keys)
         {
-            a[index] = item;
-            index++;
+            ids[i] = item;
+            i++;
         }
-        msg.id = a[Random.Range(0, a.Length)];
+        msg.id = ids[Random.Range(0, ids.Length)];
         msg.index = this.index;
         NetManager.Send(msg);
     }
@@ -179,9 +179,9 @@ public class BaseMonster : MonoBehaviour
         {
             if (hit.collider.tag == "Buding" || hit.collider.tag == "Metal")
             {
-                Vector3 a = new Vector3(hit.point.x, hit.point.y, hit.point.z + 1);
-                direction = Quaternion.LookRotation(hit.point - a);
-                Debug.DrawLine(hit.point, a, Color.red);
+                Vector3 northOfHit = new Vector3(hit.point.x, hit.point.y, hit.point.z + 1);
+                direction = Quaternion.LookRotation(hit.point - northOfHit);
+                Debug.DrawLine(hit.point, northOfHit, Color.red);
             }
             else
             {
@@ -328,10 +328,10 @@ public class BaseMonster : MonoBehaviour
                 {
                     return;
                 }
-                AnimationEvent a = new AnimationEvent();
-                a.functionName = "CheckHit";
-                a.time = 0.5f;
-                clips[i].AddEvent(a);
+                AnimationEvent hitEvent = new AnimationEvent();
+                hitEvent.functionName = "CheckHit";
+                hitEvent.time = 0.5f;
+                clips[i].AddEvent(hitEvent);
                 break;
             }
         }
@@ -343,10 +343,10 @@ public class BaseMonster : MonoBehaviour
                 {
                     return;
                 }
-                AnimationEvent a = new AnimationEvent();
-                a.functionName = "ReSpeed";
-                a.time = 0.15f;
-                clips[i].AddEvent(a);
+                AnimationEvent reSpeedEvent = new AnimationEvent();
+                reSpeedEvent.functionName = "ReSpeed";
+                reSpeedEvent.time = 0.15f;
+                clips[i].AddEvent(reSpeedEvent);
                 break;
             }
         }

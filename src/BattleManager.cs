@@ -656,18 +656,18 @@ public class BattleManager : MonoBehaviour
 
     public static void GenerateCharacter(BattlePlayerInfo info)
     {
-        GameObject charactrerObj = new GameObject("Player_" + info.id);
+        GameObject characterObj = new GameObject("Player_" + info.id);
         BaseCharacter player = null;
         // Only the local player gets a CtrlCharacter and the "character" layer; everyone else is a
         // SyncCharacter.
         if (info.id == GameMain.Instance.id)
         {
-            charactrerObj.layer = LayerMask.NameToLayer("character");
-            player = charactrerObj.AddComponent<CtrlCharacter>();
+            characterObj.layer = LayerMask.NameToLayer("character");
+            player = characterObj.AddComponent<CtrlCharacter>();
         }
         else
         {
-            player = charactrerObj.AddComponent<SyncCharacter>();
+            player = characterObj.AddComponent<SyncCharacter>();
         }
         player.hp = info.hp;
         player.curHp = info.hp;
@@ -689,18 +689,18 @@ public class BattleManager : MonoBehaviour
          wepens.Add(gunObj.name,gunObj);
          player.BindWepen(gunObj);
         AddCharacter(info.id,player);
-        ScorInfo socrInfo = new ScorInfo() { id = info.id,killNumber=0};
+        ScorInfo scorInfo = new ScorInfo() { id = info.id,killNumber=0};
         // Throws on a repeated player id; Reset has emptied scorInfos beforehand.
-        scorInfos.Add(socrInfo.id,socrInfo);
+        scorInfos.Add(scorInfo.id,scorInfo);
     }
 
     public static void GenerateWepen(WepenInfo info)
     {
         // Looks up the map's spawn points on every call. info.pos must be a valid index into that
         // list, or the indexer throws.
-        MapWeoenPos MapWeoenPos = GameObject.FindObjectOfType<MapWeoenPos>();
-        MapWeoenPos.Init();
-        List<Vector3> wepenPos = MapWeoenPos.mapWepenPos;
+        MapWeoenPos mapWeoenPos = GameObject.FindObjectOfType<MapWeoenPos>();
+        mapWeoenPos.Init();
+        List<Vector3> wepenPos = mapWeoenPos.mapWepenPos;
         GameObject wepenObj = new GameObject(info.wepenObjName);
         BaseWepen wepen = wepenObj.AddComponent<BaseWepen>();
         wepen.Inint(info.wepenTypeName);

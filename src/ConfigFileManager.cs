@@ -15,33 +15,33 @@ public class ConfigFileManager
         {
             return;
         }
-        string cm = null;
+        string section = null;
         string key = null;
         string val = null;
         TextAsset textAsset = ResourceFactory<TextAsset>.LoadResource(fileName);
         string text = textAsset.text;
         text = text.Trim();
-        string[] lineS = text.Split('\n');
-        for (int i = 0; i < lineS.Length; i++)
+        string[] lines = text.Split('\n');
+        for (int i = 0; i < lines.Length; i++)
         {
-            if (lineS[i].StartsWith("["))
+            if (lines[i].StartsWith("["))
             {
-                cm = lineS[i].Substring(1,lineS[i].IndexOf("]")-1);
+                section = lines[i].Substring(1,lines[i].IndexOf("]")-1);
                 // A section name that appears twice, even across files, makes Add throw.
-                configDic.Add(cm,new Dictionary<string, string>());
+                configDic.Add(section,new Dictionary<string, string>());
                 continue;
             }
             else
             {
                 // Lines without '=' are ignored. "a=b=c" stores "b" under key "a". Key lines must
-                // come after a section header, because a null cm makes the lookup throw.
-                string [] temp = lineS[i].Split('=');
-                if (temp.Length >= 2)
+                // come after a section header, because a null section makes the lookup throw.
+                string [] pair = lines[i].Split('=');
+                if (pair.Length >= 2)
                 {
-                    key = temp[0].Trim();
+                    key = pair[0].Trim();
                     // Trim also strips the '\r' left at the end of lines in CRLF files.
-                    val = temp[1].Trim(); 
-                    configDic[cm][key] = val;
+                    val = pair[1].Trim(); 
+                    configDic[section][key] = val;
                 }
             }
             

@@ -153,13 +153,13 @@ public class CtrlCharacter : BaseCharacter
         if (skillDate.curCd > 0)
             return;
         MsgFireSkill msg = new MsgFireSkill();
-        SyncSkillDate syncAkillDate = new SyncSkillDate();
-        syncAkillDate.index = index;
-        syncAkillDate.tarx = skillDate.target.x;
-        syncAkillDate.tary = skillDate.target.y;
-        syncAkillDate.tarz = skillDate.target.z;
+        SyncSkillDate syncSkillDate = new SyncSkillDate();
+        syncSkillDate.index = index;
+        syncSkillDate.tarx = skillDate.target.x;
+        syncSkillDate.tary = skillDate.target.y;
+        syncSkillDate.tarz = skillDate.target.z;
 
-        msg.skillDate = syncAkillDate;
+        msg.skillDate = syncSkillDate;
         NetManager.Send(msg);
     }
 

@@ -90,27 +90,27 @@ public class FriendsPanel : MonoBehaviour {
         }
         if(msg.Id == GameMain.Instance.id)
         {
-            var temp= Instantiate(messageMy);
-            var meg = "我:" + msg.message;
+            var line= Instantiate(messageMy);
+            var text = "我:" + msg.message;
             // Own messages go to the target's pane, others' to the sender's pane; an id with no
             // pane throws KeyNotFoundException.
             var home = messageContents[msg.targetId];
-            temp.transform.GetChild(0).GetComponent<Text>().text = meg;
-            temp.transform.SetParent(home);
-            temp.transform.localScale = Vector3.one;
-            temp.transform.localPosition = Vector3.zero;
-            temp.SetActive(true);
+            line.transform.GetChild(0).GetComponent<Text>().text = text;
+            line.transform.SetParent(home);
+            line.transform.localScale = Vector3.one;
+            line.transform.localPosition = Vector3.zero;
+            line.SetActive(true);
         }
         else
         {
-            var temp = Instantiate(messageOther);
-            var meg = msg.name + ":" + msg.message;
+            var line = Instantiate(messageOther);
+            var text = msg.name + ":" + msg.message;
             var home = messageContents[msg.Id];
-            temp.transform.GetChild(0).GetComponent<Text>().text = meg;
-            temp.transform.SetParent(home);
-            temp.transform.localScale = Vector3.one;
-            temp.transform.localPosition = Vector3.zero;
-            temp.SetActive(true);
+            line.transform.GetChild(0).GetComponent<Text>().text = text;
+            line.transform.SetParent(home);
+            line.transform.localScale = Vector3.one;
+            line.transform.localPosition = Vector3.zero;
+            line.SetActive(true);
         }
     }
 
@@ -179,13 +179,13 @@ public class FriendsPanel : MonoBehaviour {
         // A list refresh keeps the chat pane and invite cooldown an id already has.
         if (messageContents.ContainsKey(info.id))
             return;
-        var temp = Instantiate(messageCont);
-        var point = temp.transform.Find("Viewport/Content");
+        var pane = Instantiate(messageCont);
+        var point = pane.transform.Find("Viewport/Content");
         messageContents.Add(info.id, point);
-        temp.gameObject.SetActive(false);
-        temp.transform.SetParent(messagePanel);
-        temp.transform.localPosition = Vector3.zero;
-        temp.transform.localScale = Vector3.one;
+        pane.gameObject.SetActive(false);
+        pane.transform.SetParent(messagePanel);
+        pane.transform.localPosition = Vector3.zero;
+        pane.transform.localScale = Vector3.one;
         inviteCds.Add(info.id,0.0f);
     }
 

@@ -96,14 +96,14 @@ public class GameMain : MonoBehaviour
     }
     private void OnMsgIdentfi(MsgBase msgBase)
     {
-        MsgIdentifi mag = (MsgIdentifi)msgBase;
+        MsgIdentifi msg = (MsgIdentifi)msgBase;
         // A value of 0 means no notice is needed; any other value records the player id and forces
         // the identity panel open.
-        if (mag.value == 0)
+        if (msg.value == 0)
         {
             return;
         }
-        id = mag.playerid;
+        id = msg.playerid;
         MessageTipManager.GenerateNewTipMesg<MessageTipNomTip>("来自服务器", "抱歉 你还未实名认证");
         PanelManager.Open<IdentifiPanel>();
     }
@@ -111,50 +111,50 @@ public class GameMain : MonoBehaviour
     private void OnMsgInviteInRoomValue(MsgBase msgBase)
     {
         Debug.Log("getresult");
-        MsgInviteInRoomValue mag = (MsgInviteInRoomValue)msgBase;
+        MsgInviteInRoomValue msg = (MsgInviteInRoomValue)msgBase;
         // Only nonzero replies are shown; 0 produces no tip.
-        if (mag.valeu ==0)
+        if (msg.valeu ==0)
         {
             return;
         }
-        string fromname = "来自" + mag.name;
-        MessageTipManager.GenerateNewTipMesg<MessageTipNomTip>(fromname, mag.resion);
+        string fromname = "来自" + msg.name;
+        MessageTipManager.GenerateNewTipMesg<MessageTipNomTip>(fromname, msg.resion);
 
     }
 
     private void OnMsgInviteInRoom(MsgBase msgBase)
     {
-        MsgInviteInRoom mag = (MsgInviteInRoom)msgBase;
-        string findname = mag.name;
-        int roomId = mag.roomid;
-        string fromId = mag.id;
+        MsgInviteInRoom msg = (MsgInviteInRoom)msgBase;
+        string findname = msg.name;
+        int roomId = msg.roomid;
+        string fromId = msg.id;
         MessageTipManager.GenerateNewTipMesg<MessageInviteTip>(findname, roomId, fromId);
     }
 
     private void OnMsgAddFriendResult(MsgBase msgBase)
     {
-        MsgAddFriendResult mag = (MsgAddFriendResult)msgBase;
+        MsgAddFriendResult msg = (MsgAddFriendResult)msgBase;
         string tipMesg;
         // Result 0 means accepted. Either side of the request can receive it, so the friend key is
         // whichever id is not our own.
-        if (mag.result == 0)
+        if (msg.result == 0)
         {
-            if (mag.targerId == id)
+            if (msg.targerId == id)
             {
-                tipMesg = "你和" + mag.name + "成为好友了";
-                friends[mag.Id] = true;
+                tipMesg = "你和" + msg.name + "成为好友了";
+                friends[msg.Id] = true;
             }
             else
             {
-                tipMesg = "你和" + mag.targetName + "成为好友了";
-                friends[mag.targerId] = true;
+                tipMesg = "你和" + msg.targetName + "成为好友了";
+                friends[msg.targerId] = true;
             }
         }
         else
         {
             // A refusal is only reported to the player whose id matches targerId; everyone else
             // ignores it.
-            if (mag.targerId == id)
+            if (msg.targerId == id)
             {
                 tipMesg = "对方拒绝了你...";
             }
@@ -166,9 +166,9 @@ public class GameMain : MonoBehaviour
 
     private void OnMsgAddFriend(MsgBase msgBase)
     {
-        MsgAddFriend mag = (MsgAddFriend)msgBase;
-        string findId = mag.Id;
-        string findname = mag.name;
+        MsgAddFriend msg = (MsgAddFriend)msgBase;
+        string findId = msg.Id;
+        string findname = msg.name;
         MessageTipManager.GenerateNewTipMesg<MessageAddFriend>(findname, findId);
     }
 

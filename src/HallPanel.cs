@@ -159,14 +159,14 @@ using UnityEngine.UI;
 
             Transform trans = obj.transform;
             Image headImg = trans.Find("HeadImage").GetComponent<Image>();
-            Text owenerImage= trans.Find("OwenerName").GetComponent<Text>();
+            Text owenerName= trans.Find("OwenerName").GetComponent<Text>();
             Text idText = trans.Find("IdText").GetComponent<Text>();
             Text countText = trans.Find("CountText").GetComponent<Text>();
             Text statusText = trans.Find("StatuText").GetComponent<Text>();
             Button joinBt =trans.Find("JoinBt").GetComponent<Button>();
             
             headImg.sprite = ResourceFactory<Sprite>.LoadResource(roomInfo.owenerImage);
-            owenerImage.text = roomInfo.owenerName;
+            owenerName.text = roomInfo.owenerName;
             idText.text = roomInfo.id.ToString();
             countText.text = roomInfo.count.ToString();
             // Status 0 shows as preparing; every other value shows as in battle.

@@ -23,9 +23,9 @@ public class MessageTipManager
         rectTran.anchorMax = Vector2.one;
         rectTran.anchorMin = Vector2.zero;
         rectTran.sizeDelta = Vector4.zero;
-        T ttt=tipObj.AddComponent<T>();
-        ttt.Init();
-        ttt.Show(parm);
+        T tip=tipObj.AddComponent<T>();
+        tip.Init();
+        tip.Show(parm);
 
     }
 }

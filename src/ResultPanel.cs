@@ -66,8 +66,8 @@ public class ResultPanel : BasePanel
         ScorInfo scorInfo = BattleManager.scorInfos[GameMain.Instance.id];
         // Coin reward is half the kills, rounded down, plus 10 per result point: 7 kills on a win
         // gives 3 + 10 = 13.
-        int kill = scorInfo.killNumber/2 + result * 10;
-        NetManager.Send(new MsgAddCoin() { number = kill });
+        int coin = scorInfo.killNumber/2 + result * 10;
+        NetManager.Send(new MsgAddCoin() { number = coin });
     }
 
     public void GenerateScorInfo(BaseCharacter character)

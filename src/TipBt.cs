@@ -4,7 +4,7 @@ public class TipBt : MonoBehaviour
 {
     public void ShowOrHideText()
     {
-        GameObject gameObject = transform.GetChild(0).gameObject;
-        gameObject.SetActive(!gameObject.activeSelf);
+        GameObject text = transform.GetChild(0).gameObject;
+        text.SetActive(!text.activeSelf);
     }
 }

@@ -60,12 +60,10 @@ public class BaseCharacter : MonoBehaviour
     public virtual void FireSkill(MsgFireSkill msg)
     {
         SyncSkillDate syncSkillDate = msg.skillDate;
-        Vector3 tpos = new Vector3(syncSkillDate.tarx, syncSkillDate.tary, syncSkillDate.tarz);
-
         // The synced index picks a local skill entry; that entry is overwritten with the target
         // and owner before firing.
         SkillDate skillDate = skillManager.skillDates[syncSkillDate.index];
-        skillDate.target = tpos;
+        skillDate.target = new Vector3(syncSkillDate.tarx, syncSkillDate.tary, syncSkillDate.tarz);
         skillDate.belongTo = this;
         skillManager.FireSkill(skillDate);
     }
@@ -210,9 +208,8 @@ public class BaseCharacter : MonoBehaviour
         isJump = true;
 
         Rigidbody bodyRigibody = GetComponent<Rigidbody>();
-        Vector3 tmpPos = new Vector3(0, 100, 0);
         // A one-off upward force of 100 on a body of mass 0.5.
-        bodyRigibody.AddForce(tmpPos);
+        bodyRigibody.AddForce(new Vector3(0, 100, 0));
 
         float timer = 0f;
         float mainJumpTime = 0.2f;

@@ -100,8 +100,7 @@ public class BaseMonster : MonoBehaviour
     }
     public void SyncPosition(MsgSyncEnmy msg)
     {
-        Vector3 a = new Vector3(msg.x, msg.y, msg.z);
-        transform.position = a;
+        transform.position = new Vector3(msg.x, msg.y, msg.z);
      
     }
     public void CheckAttackOver()

@@ -676,10 +676,8 @@ public class BattleManager : MonoBehaviour
         player.speed = info.speed;
         player.curSpeed = player.speed;
         player.playerName = info.name;
-        Vector3 pos = new Vector3(info.x, info.y, info.z);
-        Vector3 rot = new Vector3(info.ex, info.ey, info.ez);
-        player.transform.position = pos;
-        player.transform.eulerAngles = rot;
+        player.transform.position = new Vector3(info.x, info.y, info.z);
+        player.transform.eulerAngles = new Vector3(info.ex, info.ey, info.ez);
         Debug.Log("name" + info.characterName);
         player.Inint(info.characterName);
 

@@ -42,7 +42,7 @@ public class CamerMove : MonoBehaviour
         // (0, 0, 1.4) and ditance 1.4.
         transform.position = new Vector3(target.position.x,target.position.y,target.position.z-1.4f);
         offset = target.position - transform.position;
-        ditance = Vector3.Distance(target.position,transform.position); ;
+        ditance = Vector3.Distance(target.position,transform.position);
     }
 
     private void FixedUpdate()

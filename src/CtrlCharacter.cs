@@ -201,8 +201,7 @@ public class CtrlCharacter : BaseCharacter
         }
 
         Relode(true);
-        MsgReload msg = new MsgReload();
-        NetManager.Send(msg);
+        NetManager.Send(new MsgReload());
     }
 
     public void OnclickJumpBt()
@@ -254,8 +253,7 @@ public class CtrlCharacter : BaseCharacter
             if (animator.GetBool("Fire"))
             {
                 Fire(false);
-                MsgHoldFire holdMsg = new MsgHoldFire();
-                NetManager.Send(holdMsg);
+                NetManager.Send(new MsgHoldFire());
             }
             return;
         }
@@ -285,9 +283,7 @@ public class CtrlCharacter : BaseCharacter
 
         // Recoil nudges the view up 1 to 2 and sideways -1 to 1, passed through the normal rotate
         // path.
-        float t1 = Random.Range(-1f, 1f);
-        float t2 = Random.Range(1f, 2f);
-        TouchRotateAir(new Vector2(t1,t2));
+        TouchRotateAir(new Vector2(Random.Range(-1f, 1f), Random.Range(1f, 2f)));
 
         MsgFire msg = new MsgFire();
         msg.x = myWepen.bulletDistnt.x;
@@ -365,8 +361,7 @@ public class CtrlCharacter : BaseCharacter
         if(down==false)
         {
             Fire(false);
-            MsgHoldFire msg = new MsgHoldFire();
-            NetManager.Send(msg);
+            NetManager.Send(new MsgHoldFire());
         }
     }
 

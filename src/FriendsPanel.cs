@@ -194,9 +194,8 @@ public class FriendsPanel : MonoBehaviour {
     {
         if(name =="invate")
         {
-            var temp = invateBt.transform.GetComponent<Image>();
-            temp.color = Color.gray;
-            invateBt.transform.GetComponent<Button>().enabled = false;
+            invateBt.GetComponent<Image>().color = Color.gray;
+            invateBt.enabled = false;
         }
     }
     
@@ -278,10 +277,9 @@ public class FriendsPanel : MonoBehaviour {
         {
             return;
         }
-        var temp = input.text;
         var msg = new MsgPrivateChat();
         msg.targetId = curId;
-        msg.message = temp;
+        msg.message = input.text;
         input.text = "";
         NetManager.Send(msg);
     }

@@ -117,18 +117,14 @@ public class GameMain : MonoBehaviour
         {
             return;
         }
-        string fromname = "来自" + msg.name;
-        MessageTipManager.GenerateNewTipMesg<MessageTipNomTip>(fromname, msg.resion);
+        MessageTipManager.GenerateNewTipMesg<MessageTipNomTip>("来自" + msg.name, msg.resion);
 
     }
 
     private void OnMsgInviteInRoom(MsgBase msgBase)
     {
         MsgInviteInRoom msg = (MsgInviteInRoom)msgBase;
-        string findname = msg.name;
-        int roomId = msg.roomid;
-        string fromId = msg.id;
-        MessageTipManager.GenerateNewTipMesg<MessageInviteTip>(findname, roomId, fromId);
+        MessageTipManager.GenerateNewTipMesg<MessageInviteTip>(msg.name, msg.roomid, msg.id);
     }
 
     private void OnMsgAddFriendResult(MsgBase msgBase)
@@ -167,9 +163,7 @@ public class GameMain : MonoBehaviour
     private void OnMsgAddFriend(MsgBase msgBase)
     {
         MsgAddFriend msg = (MsgAddFriend)msgBase;
-        string findId = msg.Id;
-        string findname = msg.name;
-        MessageTipManager.GenerateNewTipMesg<MessageAddFriend>(findname, findId);
+        MessageTipManager.GenerateNewTipMesg<MessageAddFriend>(msg.name, msg.Id);
     }
 
     // Update is called once per frame

@@ -129,8 +129,7 @@ using UnityEngine.UI;
         private void OnClickCreatBt()
         {
             soundPlayer.PlayAudio("Sound_BtPage");
-            MsgCreateRoom msg = new MsgCreateRoom();
-            NetManager.Send(msg);
+            NetManager.Send(new MsgCreateRoom());
         }
         private void OnClickRelfBt()
         {

@@ -21,8 +21,7 @@ public class HpInfo : MonoBehaviour
         Image number = transform.Find("NumberImage").GetComponent<Image>();
         hpImage = transform.Find("HpImage").GetComponent<Image>();
         name.text = target.playerName;
-        Sprite sp = ResourceFactory<Sprite>.LoadResource("number_" + target.index);
-        number.sprite = sp;
+        number.sprite = ResourceFactory<Sprite>.LoadResource("number_" + target.index);
         
     }
 

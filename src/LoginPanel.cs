@@ -101,7 +101,7 @@ public class LoginPanel : BasePanel {
             GameMain.Instance.playerImage = msgLogin.headImage;
             // A returned tourest of 0 marks the player as a guest, which starts the timed session
             // below.
-            GameMain.Instance.isTour = msgLogin.tourest == 0?true:false;
+            GameMain.Instance.isTour = msgLogin.tourest == 0;
             
 
             //进入游戏场景

@@ -11,9 +11,7 @@ public class MainSceneInit : MonoBehaviour
     {
         PanelManager.Init();
         PanelManager.Open<MainPanel>();
-        MsgGetDate msg = new MsgGetDate();
-        NetManager.Send(msg);
-        MsgGetMyGoods myMsg = new MsgGetMyGoods();
-        NetManager.Send(myMsg);
+        NetManager.Send(new MsgGetDate());
+        NetManager.Send(new MsgGetMyGoods());
     }
 }

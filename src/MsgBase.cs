@@ -85,7 +85,6 @@ public class MsgBase
             return "";
         }
         count = 2 + len;
-        string name = System.Text.Encoding.UTF8.GetString(bytes, offset + 2, len);
-        return name;
+        return System.Text.Encoding.UTF8.GetString(bytes, offset + 2, len);
     }
 }

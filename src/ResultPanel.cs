@@ -26,8 +26,7 @@ public class ResultPanel : BasePanel
         chearItem = skin.transform.Find("BgImage/Chear").gameObject;
         for (int i = 0; i < 4; i++)
         {
-            string str = "BgImage/Score/Index" + i;
-            index[i] = skin.transform.Find(str);
+            index[i] = skin.transform.Find("BgImage/Score/Index" + i);
         }
         reRoomBt = skin.transform.Find("BgImage/ReRoom").GetComponent<Button>();
         reMenuBt = skin.transform.Find("BgImage/ReMenu").GetComponent<Button>();

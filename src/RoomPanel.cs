@@ -196,9 +196,7 @@ public class RoomPanel : BasePanel
         addCount[id] = 10;
         while(addCount[id]>0)
         {
-            float count = addCount[id];
-            count -= Time.deltaTime;
-            addCount[id] = count;
+            addCount[id] -= Time.deltaTime;
             yield return null;
         }
         // Clamps the small negative left after the last frame so the guard reads exactly 0.
@@ -489,7 +487,7 @@ public class RoomPanel : BasePanel
         }
         else
         {
-            ready.gameObject.SetActive(playerInfo.ready==1?true:false);
+            ready.gameObject.SetActive(playerInfo.ready==1);
         }
     }
     /// <summary>
@@ -512,7 +510,7 @@ public class RoomPanel : BasePanel
                 startText.text = "准备";
             }
         }
-        ready.gameObject.SetActive(readyInfo.ready == 1 ? true : false);
+        ready.gameObject.SetActive(readyInfo.ready == 1);
     }
     /// <summary>
     /// 生成角色选择滑动条item

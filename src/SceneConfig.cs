@@ -16,9 +16,8 @@ public class SceneConfig
 
         //更换主光颜色,先抓住主光源
         Light light = GameObject.Find("Directional Light").GetComponent<Light>();
-        Color cr = new Color(0.8F, 0.7686F, 0.8F);
         // The fog is set after this line so that it picks up the new light colour.
-        light.color = cr;
+        light.color = new Color(0.8F, 0.7686F, 0.8F);
 
         //更改迷雾颜色，主光源和迷雾色相同
         RenderSettings.fogColor = light.color;
@@ -34,8 +33,7 @@ public class SceneConfig
 
         //更换主光颜色,先抓住主光源
         Light light = GameObject.Find("Directional Light").GetComponent<Light>();
-        Color cr = new Color(0.596F, 0F, 0.4823F);
-        light.color = cr;
+        light.color = new Color(0.596F, 0F, 0.4823F);
 
         //更改迷雾颜色，主光源和迷雾色相同
         RenderSettings.fogColor = light.color;

@@ -76,7 +76,6 @@ public class SkillMissle : BaseSkill
     private void HitTarget(BaseMonster enmy)
     {
         Rigidbody rig = enmy.transform.GetComponent<Rigidbody>();
-        Vector3 direction = enmy.transform.position - transform.position;
         rig.AddExplosionForce(550f, transform.position, 12, 3.0f);
         if (GameMain.Instance.id != belongTo.id || enmy.curState == State.die)
         {

@@ -19,24 +19,20 @@ public class SyncCharacter : BaseCharacter
     Vector3 refRot;
     public void ForecastUpdate()
     {
-        Vector3 c_p = transform.position;
         // Remote players are eased toward the last received pose over about 0.1 s, matching the
         // send interval.
-        c_p = Vector3.SmoothDamp(c_p, forecastPos, ref refPos, 0.1f);
-        transform.position = c_p;
+        transform.position = Vector3.SmoothDamp(transform.position, forecastPos, ref refPos, 0.1f);
         // Euler angles are smoothed component-wise as angles, so a turn across 0/360 takes the short
         // way round.
-        Vector3 c_r = transform.eulerAngles;
-        transform.eulerAngles = new Vector3(Mathf.SmoothDampAngle(c_r.x, forecastRot.x, ref refRot.x, 0.1f),
-            Mathf.SmoothDampAngle(c_r.y, forecastRot.y, ref refRot.y, 0.1f), Mathf.SmoothDampAngle(c_r.z, forecastRot.z, ref refRot.z, 0.1f));
+        Vector3 rot = transform.eulerAngles;
+        transform.eulerAngles = new Vector3(Mathf.SmoothDampAngle(rot.x, forecastRot.x, ref refRot.x, 0.1f),
+            Mathf.SmoothDampAngle(rot.y, forecastRot.y, ref refRot.y, 0.1f), Mathf.SmoothDampAngle(rot.z, forecastRot.z, ref refRot.z, 0.1f));
     }
 
     public void SyncPos(MsgSyncPlayer msg)
     {
-        Vector3 sPos = new Vector3(msg.x, msg.y, msg.z);
-        Vector3 sRot = new Vector3(msg.ex, msg.ey, msg.ez);
-        forecastPos = sPos;
-        forecastRot = sRot;
+        forecastPos = new Vector3(msg.x, msg.y, msg.z);
+        forecastRot = new Vector3(msg.ex, msg.ey, msg.ez);
         LookVe(msg.headtx);
         // Movement animation is updated only when input changes; position and head pitch are
         // applied every message.
@@ -50,14 +46,12 @@ public class SyncCharacter : BaseCharacter
 
     public void SyncSquat(MsgSquat msg)
     {
-        bool value = msg.value == 0 ? true : false;
-        Squat(value);
+        Squat(msg.value == 0);
     }
 
     public void SyncAim(MsgAim msg)
     {
-        bool value = msg.value == 0 ? true : false;
-        Aim(value);
+        Aim(msg.value == 0);
     }
 
     public void SyncReload(MsgReload msg)
@@ -67,8 +61,7 @@ public class SyncCharacter : BaseCharacter
 
     public void SyncFire(MsgFire msg)
     {
-        Vector3 vector3 = new Vector3(msg.x, msg.y, msg.z);
-        myWepen.bulletDistnt = vector3;
+        myWepen.bulletDistnt = new Vector3(msg.x, msg.y, msg.z);
         Fire(true);
     }
 

@@ -22,7 +22,7 @@ public class MessageTipManager
         tipObj.transform.localPosition = Vector3.zero;
         rectTran.anchorMax = Vector2.one;
         rectTran.anchorMin = Vector2.zero;
-        rectTran.sizeDelta = Vector4.zero;
+        rectTran.sizeDelta = Vector2.zero;
         T tip=tipObj.AddComponent<T>();
         tip.Init();
         tip.Show(parm);

@@ -19,7 +19,7 @@ public class RelifeBuding : MonoBehaviour
 
     public void SetRelifeFx()
     {
-        GameObject fx = MonoSingleton<GameObjectPool>.instance.CreatObject("relife", relifeFxPr,new Vector3(-42,0,-107),Quaternion.Euler(Vector3.zero));
+        GameObject fx = MonoSingleton<GameObjectPool>.instance.CreatObject("relife", relifeFxPr,new Vector3(-42,0,-107),Quaternion.identity);
         // The pooled effect is handed back after 2 seconds.
         MonoSingleton<GameObjectPool>.instance.CollectObject(fx, 2f);
     }

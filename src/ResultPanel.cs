@@ -24,7 +24,7 @@ public class ResultPanel : BasePanel
         // passed.
         result = (int)pare[0];
         chearItem = skin.transform.Find("BgImage/Chear").gameObject;
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < index.Length; i++)
         {
             index[i] = skin.transform.Find("BgImage/Score/Index" + i);
         }

@@ -49,7 +49,7 @@ public class SelectBt : MonoBehaviour {
             if(Vector3.Distance (showPanel.localPosition, new Vector3(752.08f, 0, 0))<0.1f)
             {
                 showPanel.localPosition = new Vector3(752.08f, 0, 0);
-                transform.localEulerAngles = new Vector3(0, 0, 0);
+                transform.localEulerAngles = Vector3.zero;
                 clickBt = false;
             }
         }

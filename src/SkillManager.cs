@@ -25,7 +25,7 @@ public class SkillManager : MonoBehaviour
     public void FireSkill(SkillDate skillDate)
     {
         GameObject skillPres = ResourceFactory<GameObject>.LoadResource(skillDate.name);
-        GameObject skill = GameObjectPool.instance.CreatObject(skillDate.name, skillPres, new Vector3(0, 300, 0), Quaternion.Euler(Vector3.zero));
+        GameObject skill = GameObjectPool.instance.CreatObject(skillDate.name, skillPres, new Vector3(0, 300, 0), Quaternion.identity);
         skill.GetComponent<BaseSkill>().Init(skillDate);
 
         StartCoroutine(StratReCd(skillDate));

@@ -10,7 +10,7 @@ public class SkillMissle : BaseSkill
     {
         base.Init(date);
         GameObject missleRes = ResourceFactory<GameObject>.LoadResource("Wepen_Missle");
-        GameObject missle = GameObjectPool.instance.CreatObject("Wepen_Missle", missleRes, new Vector3(0,0,300),Quaternion.Euler(Vector3.zero));
+        GameObject missle = GameObjectPool.instance.CreatObject("Wepen_Missle", missleRes, new Vector3(0,0,300),Quaternion.identity);
         missle.transform.SetParent(transform);
         missle.transform.localEulerAngles=Vector3.zero;
         missle.transform.localPosition=Vector3.zero;

@@ -174,7 +174,7 @@ public class FriendsPanel : MonoBehaviour {
         go.transform.SetParent(friendContent);
         go.transform.localScale = Vector3.one;
         go.transform.localPosition = Vector3.zero;
-        go.gameObject.SetActive(true);
+        go.SetActive(true);
 
         // A list refresh keeps the chat pane and invite cooldown an id already has.
         if (messageContents.ContainsKey(info.id))
@@ -182,7 +182,7 @@ public class FriendsPanel : MonoBehaviour {
         var pane = Instantiate(messageCont);
         var point = pane.transform.Find("Viewport/Content");
         messageContents.Add(info.id, point);
-        pane.gameObject.SetActive(false);
+        pane.SetActive(false);
         pane.transform.SetParent(messagePanel);
         pane.transform.localPosition = Vector3.zero;
         pane.transform.localScale = Vector3.one;

@@ -111,7 +111,7 @@ public class ItemListContent : MonoBehaviour
         {
             return;
         }
-        Destroy(wepenBtDic[wepenBtName].gameObject);
+        Destroy(wepenBtDic[wepenBtName]);
 
         wepenBtDic.Remove(wepenBtName);
         wepens.Remove(wepen);

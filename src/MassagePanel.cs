@@ -68,7 +68,7 @@ public class MassagePanel : MonoBehaviour
 
     private void SetRedPoint(bool value)
     {
-        redPoint.gameObject.SetActive(value);
+        redPoint.SetActive(value);
     }
 
     private  void OnClickSendBt()

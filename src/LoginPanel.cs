@@ -48,7 +48,7 @@ public class LoginPanel : BasePanel {
         //监听网络连接
         NetManager.AddMsgListener("MsgLogin", OnMsgLogin);
         NetManager.AddEventListener(NetManager.NetEvent.ConnectSucc, OnConnectSucc);
-        NetManager.AddEventListener(NetManager.NetEvent.ConnectFail, OncOnnectFail);
+        NetManager.AddEventListener(NetManager.NetEvent.ConnectFail, OnConnectFail);
         titeTex = "连接服务器中...";
         // A single argument overrides the title, used when returning from registration.
         if(pare.Length == 1)
@@ -74,7 +74,7 @@ public class LoginPanel : BasePanel {
         NetManager.Send(new MsgLogin { id = idInput.text, pw = pwInput.text ,tourest = 0});
     }
 
-    private void OncOnnectFail(string err)
+    private void OnConnectFail(string err)
     {
         Debug.Log("fale");
          titeTex = "抱歉连接服务器失败";
@@ -127,7 +127,7 @@ public class LoginPanel : BasePanel {
     {
         NetManager.RemoveMsgListener("MsgLogin", OnMsgLogin);
         NetManager.RemoveEventListener(NetManager.NetEvent.ConnectSucc, OnConnectSucc);
-        NetManager.RemoveEventListener(NetManager.NetEvent.ConnectFail, OncOnnectFail);
+        NetManager.RemoveEventListener(NetManager.NetEvent.ConnectFail, OnConnectFail);
     }
 
     public void OnLoginClick ()    {

@@ -22,7 +22,7 @@ public class MessageAddFriend : BaseMessageTip
         mag = string.Format("<color=red>{0}</color>想要和你成为好友", mag);
         descriptionText.text = mag;
         okBt.onClick.AddListener(() => { OnClickOkBt((string)parm[1]); });
-        noBt.onClick.AddListener(() => { OnClickOnBt((string)parm[1]); });
+        noBt.onClick.AddListener(() => { OnClickNoBt((string)parm[1]); });
         // Any friend result closes this tip; the listener is removed in OnDestroy so a destroyed
         // tip is not called.
         NetManager.AddMsgListener("MsgAddFriendResult", OnMsgAddFriendResult);
@@ -33,7 +33,7 @@ public class MessageAddFriend : BaseMessageTip
         Destroy(gameObject);
     }
 
-    private void OnClickOnBt(string id)
+    private void OnClickNoBt(string id)
     {
         NetManager.Send(new MsgAddFriendResult
         {

@@ -22,14 +22,14 @@ public class MessageInviteTip : BaseMessageTip
         mag = string.Format("<color=red>{0}</color>想要邀请你和TA一起战斗", mag);
         descriptionText.text = mag;
         okBt.onClick.AddListener(() => { OnClickOkBt((int)parm[1]); });
-        noBt.onClick.AddListener(() => { OnClickOnBt((string)parm[2]); });
+        noBt.onClick.AddListener(() => { OnClickNoBt((string)parm[2]); });
     }
 
-    private void OnClickOnBt(string v)
+    private void OnClickNoBt(string inviterId)
     {
         NetManager.Send(new MsgInviteInRoomValue()
         {
-            targetId = v,
+            targetId = inviterId,
             valeu = 1,
             resion = "对方拒绝了请求",
         });
@@ -40,11 +40,11 @@ public class MessageInviteTip : BaseMessageTip
     /// <summary>
     /// Accepting asks to enter the invited room directly; no reply is sent to the inviter.
     /// </summary>
-    private void OnClickOkBt(int v)
+    private void OnClickOkBt(int roomId)
     {
         NetManager.Send(new MsgEnterRoom
         {
-            id = v
+            id = roomId
         });
         Destroy(gameObject);
     }

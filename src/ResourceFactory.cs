@@ -12,18 +12,16 @@ public class ResourceFactory<T> where T : Object
     //加载具体资源
     public static T LoadResource(string name)
     {
-        T t = null;
         //字典里里面是否已经有 在具体文件夹下寻找
         string[] tmpdir = name.Split('_');
         // The folder is the text before the first underscore: "SkyBox_Day" loads
         // "SkyBox/SkyBox_Day". A name with no underscore uses itself as the folder.
         if (resDic.ContainsKey(tmpdir[0]) && resDic[tmpdir[0]].ContainsKey(name))
         {
-            t = resDic[tmpdir[0]][name];
-            return t;
+            return resDic[tmpdir[0]][name];
         }
         //字典里没有说明需要从文件中加载
-        t = Resources.Load<T>(tmpdir[0] + "/" + name);
+        T t = Resources.Load<T>(tmpdir[0] + "/" + name);
         //不管加载到没有 都要保存到 缓存中
 
         if (resDic.ContainsKey(tmpdir[0]))

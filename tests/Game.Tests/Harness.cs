@@ -92,8 +92,7 @@ public sealed class Player
         PrefsFile = prefsFile;
         if (new FileInfo(prefsFile).Length == 0) File.WriteAllText(prefsFile, "{}");
         Environment.SetEnvironmentVariable("PLAYERPREFS", prefsFile);
-        var ctx = context;
-        Type type = ctx.LoadFromAssemblyPath(Path.Combine(Repo.Here, "Player.dll")).GetType("UnityPlayer");
+        Type type = context.LoadFromAssemblyPath(Path.Combine(Repo.Here, "Player.dll")).GetType("UnityPlayer");
         var all = new[] { "serverIp=127.0.0.1", "serverPort=" + port }.Concat(args).ToArray();
         player = Activator.CreateInstance(type, all, TextWriter.Synchronized(output));
         run = type.GetMethod("Run");
